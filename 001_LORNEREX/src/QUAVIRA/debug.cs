@@ -1,0 +1,107 @@
+using UnityEngine;
+
+namespace QUAVIRA {
+public static class debug
+{
+	/// <summary>
+	/// When false, every call prints a plain timestamped line and ignores level, category flags and
+	/// context.
+	/// </summary>
+	public static bool debuggerActive = false;
+	/// <summary>
+	/// Messages with a level above this are dropped; 9 lets everything through, up to trace.
+	/// </summary>
+	public static int debugLevel = 9;
+	public static string importantGO = "";
+	/// <summary>
+	/// Bit n enables category n; int.MaxValue sets bits 0 to 30, so every category is on.
+	/// </summary>
+	public static int debugFlags = int.MaxValue;
+
+	public enum cat {
+		LOG,
+		GUI,
+		INGAMEUI,
+		CAMERA,
+		SAVEDATA,
+		NETWORK,
+		ANALYTICS,
+		GAME,
+		BIRD,
+		EDITOR,
+		STATE
+	}
+
+	/// <summary>
+	/// Indexed by category number; colour 0 also marks messages from the GameObject named in
+	/// importantGO.
+	/// </summary>
+	public static string[] colors = {
+		"FF0000",
+		"FF9933",
+		"669999",
+		"52CC29",
+		"99CCFF",
+		"FFFF00",
+		"CC6699",
+		"D96EBF",
+		"66FFCC",
+		"FFFFFF",
+		"666699",
+		"AC5930",
+		"BAC74A",
+		"E38B81"
+	};
+
+	public static void log(object str) {
+		log(0, str, 0);
+	}
+
+	public static void log(object str, GameObject context) {
+		log(0, str, 0, context);
+	}
+
+	public static void log(int type, object str) {
+		log(type,str,0);
+	}
+
+	public static void log(int type, object str, int lvl) {
+		log(type, str, lvl, null);
+	}
+
+	public static void log(int type, object str, int lvl, GameObject context) {
+		if(!debuggerActive) {
+			Debug.Log (string.Format("{0:000.000} [{1}]> {2}", Time.realtimeSinceStartup, type, str.ToString()));		// debug.log at least something
+		}else{
+			if(lvl > debugLevel)
+				return;
+			// Type 2 gives flag 4, so CAMERA shows only while bit 2 of debugFlags is set.
+			int flag = (1 << type);		// skip categories whose flag is not set
+			if ((debugFlags & flag) == 0)
+				return;
+	
+			str = str.ToString ();
+			string name = " ";
+			if(context)
+				name +=	context.transform.root.gameObject.name;
+
+			string col = colors[type];
+			if(context!=null) {
+				if(context.name == importantGO || context.transform.root.gameObject.name == importantGO) 
+					col = colors[0];
+			}
+			string acc = "\t";
+			acc += "-{" + lvl + "} "; 
+			cat catgory = (cat)type;
+			string c = catgory.ToString();
+			// With no newline, firstPos is -1 and Substring(0) keeps the whole message.
+			int firstPos = str.ToString().IndexOf("\n");
+			string firstLine = "";
+			if(firstPos != -1) firstLine = str.ToString().Substring(0,firstPos);
+			str = str.ToString().Substring(firstPos+1);
+			str = string.Format("{0:000.000}", Time.realtimeSinceStartup) + "\t <color=#"+col+">[" + c + "] " + acc + "</color>"+ firstLine + str + "<i>\t\t\t["+name+"]</i>\n";
+			Debug.Log(str,context);		
+		}
+	}
+}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class BBLeaveTutorialOnSuccess : MonoBehaviour {
+
+	void OnEnable(){
+
+		TutorialTriggerController.LeaveTutorialOnSuccess();
+		
+		enabled = false;
+	}
+
+}

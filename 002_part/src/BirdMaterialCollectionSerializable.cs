@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+using Utils;
+
+/// <summary>
+/// Adds only the Serializable attribute so Unity can serialize the inherited fields.
+/// </summary>
+[Serializable]
+public class BirdMaterialCollectionSerializable : BirdMaterialCollection {
+	
+}

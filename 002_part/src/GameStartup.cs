@@ -1,0 +1,18 @@
+using UnityEngine;
+
+
+public class GameStartup : MonoBehaviour
+{
+
+    public GameObject playerBirdPrefab;
+
+    void Awake()
+    {
+        IngameLogger.MakeSureLoggerIsInstalled();
+        ReplayBirdPhotoBoothController.LoadPhotoBooth();
+
+        // Game start always opens the empty panel first, with nothing run on completion.
+        MasterGUIController.Instance.ShowScreen(MasterGUIController.UIScene.EmptyPanel, delegate() {
+                    });
+    }
+}

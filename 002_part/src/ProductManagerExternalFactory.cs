@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ProductManagerExternalFactory  {
+
+	public static IProductManagerExternal Create(){
+		return new ProductManagerIAB();
+	}
+}
