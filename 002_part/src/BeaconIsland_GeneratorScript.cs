@@ -298,7 +298,7 @@ public class BeaconIsland_GeneratorScript : MonoBehaviour
             int gained = Mathf.Min(cratePrice, maxFreeLitku - currentLitku);
             addContainer(PROFESSOR_NAME, null, cratePrice,
                 currentLitku + gained, containerIndex,
-                gained <= 0 ? BeaconIsland_ContainerFrameScript.Mode.AlreadyTentFull : gained == (maxFreeLitku - currentLitku) ? BeaconIsland_ContainerFrameScript.Mode.TentFirstFull : BeaconIsland_ContainerFrameScript.Mode.Regular);
+                gained <= 0 ? BeaconIsland_ContainerFrameScript.Mode.BounceAway : gained == (maxFreeLitku - currentLitku) ? BeaconIsland_ContainerFrameScript.Mode.AddFull : BeaconIsland_ContainerFrameScript.Mode.AddNormal);
 
             productManager.GrantFreeLitku("free_litku_professorbeacon");
             currentLitku += gained;
@@ -317,7 +317,7 @@ public class BeaconIsland_GeneratorScript : MonoBehaviour
             int gained = Mathf.Min(cratePrice, maxFreeLitku - currentLitku);
             addContainer(item.displayName, item, cratePrice,
                 currentLitku + gained, containerIndex,
-                gained <= 0 ? BeaconIsland_ContainerFrameScript.Mode.AlreadyTentFull : gained == (maxFreeLitku - currentLitku) ? BeaconIsland_ContainerFrameScript.Mode.TentFirstFull : BeaconIsland_ContainerFrameScript.Mode.Regular);
+                gained <= 0 ? BeaconIsland_ContainerFrameScript.Mode.BounceAway : gained == (maxFreeLitku - currentLitku) ? BeaconIsland_ContainerFrameScript.Mode.AddFull : BeaconIsland_ContainerFrameScript.Mode.AddNormal);
             
             productManager.GrantFreeLitku("free_litku_friendbeacon");
             currentLitku += gained;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Utils;
 
 /// <summary>
 /// Adds only the Serializable attribute so Unity can serialize the inherited fields.

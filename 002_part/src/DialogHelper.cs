@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using LORNEREX;
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 /// <summary>
 /// Sits on a dialog prefab and wires its buy, close and shop buttons. It resolves the product the

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 /// <summary>
 /// Shows one dialog at a time, moving through Hidden, FadingIn, Visible and FadingOut. Show is

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Parse;
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 [ParseClassName("Fragment")]
 public class Fragment : ParseObject {

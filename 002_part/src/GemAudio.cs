@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Sounds;
+using static Sounds;
 
 /// <summary>
 /// Gem pickup sounds step up and down through the group's variations, giving a rising then falling

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Sounds;
+using static Sounds;
 
 /// <summary>
 /// Gem collectable that sends follow and pickup on to audio, score, events and analytics.

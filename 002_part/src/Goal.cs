@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 
-	public class Goal
+	public class Goal : IGoal
 	{
 		private int _index;
 		private int _stars;

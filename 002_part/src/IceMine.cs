@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using LORNEREX;
+using Debug = LORNEREX.Debug;
 
 /// <summary>
 /// Ice mine: counts down when triggered, then explodes, pushes and freezes the bird and sets off nearby mines.

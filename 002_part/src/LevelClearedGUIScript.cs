@@ -174,7 +174,7 @@ public class LevelClearedGUIScript : MonoBehaviour {
 		scoreSidebar.setTitles(currentLevel);
 		int numberOfGoalsWaitingForCollect = 0;
 		Stage stage = currentLevel.Stage;
-		List<IGoal> goals = stage.Goals;
+		List<IGoal> goals = stage.Goals.ConvertAll<IGoal>(g => g);
 		foreach(IGoal goal in goals) {
 			if (goal.CanCollect) {
 				numberOfGoalsWaitingForCollect += 1;
@@ -1017,9 +1017,9 @@ public class LevelClearedGUIScript : MonoBehaviour {
 			} else {
 				//amplify initial tween to start all tweens at roughly the same time
 				float amplifiedDuration = duration / Mathf.Sqrt(loop);
-				TweenAlpha tweenAlpha = tweenAlpha(transform.gameObject, amplifiedDuration, alpha, allowSkip, method);
-				if (tweenAlpha != null) {
-					tweenAlpha.delay = duration - amplifiedDuration;
+				TweenAlpha firstTween = tweenAlpha(transform.gameObject, amplifiedDuration, alpha, allowSkip, method);
+				if (firstTween != null) {
+					firstTween.delay = duration - amplifiedDuration;
 				}
 			}
 			

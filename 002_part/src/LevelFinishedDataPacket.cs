@@ -1,6 +1,5 @@
 using UnityEngine;
 using LORNEREX;
-using ParseStuff;
 
 public class LevelFinishedDataPacket {
     private bool nextLevelAvailable;

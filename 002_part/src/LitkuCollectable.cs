@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Sounds;
+using static Sounds;
 
 /// <summary>
 /// Fuel cube: once activated and in clear view of the player, it flies to the player and grants

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using LORNEREX;
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 /// <summary>
 /// Controls all GUI stuff (HUD, Pause Screen, Level Cleared Screen etc)

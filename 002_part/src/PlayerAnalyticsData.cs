@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using BBUnity.Actions;
 using LORNEREX;
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 public class PlayerAnalyticsData {
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 /// <summary>
 /// Store and wallet for the game. A balance is the account value on PlayerData.OwnUser, plus
@@ -896,7 +896,8 @@ public class ProductManager
 	/// <summary>
 	/// Spends free coins before bought ones. The request is capped at the total, so asking for more
 	/// than the player has spends everything and raises no error. Example: free 300, bought 700 and
-	/// a request of 500 give Free -300 and Paid -200. Both returned amounts are zero or negative.
+	/// a request of 500 give Free 300 and Paid 200. Both returned amounts are the amounts spent, zero
+	/// or positive.
 	/// </summary>
 	public ConsumeAmounts ConsumeCoins(int aAmountToConsume)
 	{
@@ -938,7 +939,7 @@ public class ProductManager
 	/// <summary>
 	/// Splits a request between free and bought litku without changing any state, and without
 	/// capping at the bought balance; ConsumeLitku caps the request first. Example: free 30 and a
-	/// request of 50 give Free -30 and Paid -20.
+	/// request of 50 give Free 30 and Paid 20, the amounts to spend as positive numbers.
 	/// </summary>
 	public ConsumeAmounts CalculateLitkuConsume(int aAmountToConsume)
 	{

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using OnePF;
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 public class ProductManagerIAB:IProductManagerExternal
 {	

@@ -1,6 +1,6 @@
 using UnityEngine;
 using LORNEREX;
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 /// <summary>
 /// Builds one leaderboard row by creating a gold, silver, bronze or plain box prefab under this

@@ -1,6 +1,6 @@
 using UnityEngine;
 using LORNEREX;
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 /// <summary>
 /// A reusable leaderboard row that is filled again with init; trophy and social icons are rebuilt

@@ -255,7 +255,7 @@ public class RecordScore : ParseObject {
 	
 	public bool IsReplayDownloaded {
 		get {
-			return FileManager.ReplayExists(this);
+			return LORNEREX.FileManager.ReplayExists(this);
 		}
 	}
 	

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LORNEREX;
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 /// <summary>
 /// Opens the Facebook friend invite dialog from a button.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Facebook;
 using LORNEREX;
 using Facebook.MiniJSON;
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 
 /// <summary>

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Sounds;
+using static Sounds;
 
 /// <summary>
 /// Plays its animation once, on the first trigger entry from layer 11.

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 /// <summary>
 /// Adds its special rules to TCamera while the player's "bodyTrigger" is inside, and removes them

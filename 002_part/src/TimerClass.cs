@@ -37,7 +37,7 @@ public class TimerClass : MonoBehaviour
 		return _instance != null ;
 	}
 	
-	public TimerEvent AddEvent(float timeout,String name, TimerCallback tc,object data)
+	public TimerEvent AddEvent(float timeout,String name, TimerCallback tc,object data = null)
 	{
 		TimerEvent e = new TimerEvent();
 		// realtimeSinceStartup ignores Time.timeScale, so timers still run while the game is

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Sounds;
+using static Sounds;
 
 /// <summary>
 /// Plays the breath sound; TrapFireNozzle calls it at the start of each burst.

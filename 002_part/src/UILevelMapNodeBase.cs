@@ -1,5 +1,5 @@
 using UnityEngine;
-using Sounds;
+using static Sounds;
 
 /// <summary>
 /// Base class for map nodes. Its wave motion along the normal depends on ownerRope and is stopped

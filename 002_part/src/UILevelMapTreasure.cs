@@ -1,6 +1,6 @@
 using UnityEngine;
 using LORNEREX;
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 public class UILevelMapTreasure : UILevelMapNodeBase {
     public Stage stage { get; private set; }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using LORNEREX;
 using System.Collections;
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 /// <summary>
 /// Squashes on press and restores on release; a release during the down tween is queued until it

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 using LORNEREX;
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 public class UnlockGateDialog : MonoBehaviour
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 using LORNEREX;
 using System.Collections.Generic;
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 /// <summary>
 /// Offers to unlock the locked best replay ghost for fuel. When fuel is short, it shows a "get

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Sounds;
+using static Sounds;
 
 /// <summary>
 /// Breakable crate: a hit from layer 11 frees its physics parts, plays effects, then shrinks and

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Sounds;
+using static Sounds;
 
 /// <summary>
 /// Publishes its material at materialIndex as the shared gem shine material; the last one to start

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LORNEREX;
-using Debug = BB.Debug;
+using Debug = LORNEREX.Debug;
 
 /**
  * Encapsulates a mapping to LevelResult:s in a certain World. <br><br>

@@ -1,0 +1,6 @@
+
+public enum BirdGearPart
+{
+	Hat,
+	Wheels
+}

@@ -1,0 +1,7 @@
+
+public enum InputMoveDirection
+{
+	None,
+	Left,
+	Right
+}

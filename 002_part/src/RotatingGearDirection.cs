@@ -1,0 +1,6 @@
+
+public enum RotatingGearDirection
+{
+	Clockwise,
+	CounterClockwise
+}

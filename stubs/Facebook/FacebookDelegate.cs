@@ -1,0 +1,2 @@
+// Stand-in for the Facebook SDK: the callback of a Facebook call.
+public delegate void FacebookDelegate(FBResult result);

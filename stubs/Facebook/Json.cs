@@ -1,0 +1,16 @@
+// Stand-in for the Facebook SDK's MiniJSON: hands on to MiniJSON.Json (System.Text.Json).
+namespace Facebook.MiniJSON
+{
+	public static class Json
+	{
+		public static object Deserialize(string json)
+		{
+			return global::MiniJSON.Json.Deserialize(json);
+		}
+
+		public static string Serialize(object obj)
+		{
+			return global::MiniJSON.Json.Serialize(obj);
+		}
+	}
+}

@@ -1,0 +1,50 @@
+// Stand-in for NGUI: delegates that fire on the OnClick/OnPress/OnDrag... messages sent to the object.
+using UnityEngine;
+
+public class UIEventListener : MonoBehaviour
+{
+	public delegate void VoidDelegate(GameObject go);
+	public delegate void BoolDelegate(GameObject go, bool state);
+	public delegate void FloatDelegate(GameObject go, float delta);
+	public delegate void VectorDelegate(GameObject go, Vector2 delta);
+	public delegate void ObjectDelegate(GameObject go, GameObject obj);
+
+	public object parameter;
+
+	public VoidDelegate onSubmit;
+	public VoidDelegate onClick;
+	public VoidDelegate onDoubleClick;
+	public BoolDelegate onHover;
+	public BoolDelegate onPress;
+	public BoolDelegate onSelect;
+	public FloatDelegate onScroll;
+	public VoidDelegate onDragStart;
+	public VectorDelegate onDrag;
+	public VoidDelegate onDragEnd;
+	public ObjectDelegate onDrop;
+
+	// A disabled collider stops the events, as it stops the touches in NGUI.
+	bool isColliderEnabled
+	{
+		get { Collider c = GetComponent<Collider>(); return c == null || c.enabled; }
+	}
+
+	void OnSubmit() { if (isColliderEnabled && onSubmit != null) onSubmit(gameObject); }
+	void OnClick() { if (isColliderEnabled && onClick != null) onClick(gameObject); }
+	void OnDoubleClick() { if (isColliderEnabled && onDoubleClick != null) onDoubleClick(gameObject); }
+	void OnHover(bool isOver) { if (isColliderEnabled && onHover != null) onHover(gameObject, isOver); }
+	void OnPress(bool isPressed) { if (isColliderEnabled && onPress != null) onPress(gameObject, isPressed); }
+	void OnSelect(bool selected) { if (isColliderEnabled && onSelect != null) onSelect(gameObject, selected); }
+	void OnScroll(float delta) { if (isColliderEnabled && onScroll != null) onScroll(gameObject, delta); }
+	void OnDragStart() { if (onDragStart != null) onDragStart(gameObject); }
+	void OnDrag(Vector2 delta) { if (onDrag != null) onDrag(gameObject, delta); }
+	void OnDragEnd() { if (onDragEnd != null) onDragEnd(gameObject); }
+	void OnDrop(GameObject go) { if (isColliderEnabled && onDrop != null) onDrop(gameObject, go); }
+
+	public static UIEventListener Get(GameObject go)
+	{
+		UIEventListener listener = go.GetComponent<UIEventListener>();
+		if (listener == null) listener = go.AddComponent<UIEventListener>();
+		return listener;
+	}
+}

@@ -1,0 +1,92 @@
+// Stand-in for UnityEngine: an axis-aligned box (center and extents) with containment and growth.
+using System;
+
+namespace UnityEngine
+{
+	public struct Bounds
+	{
+		Vector3 m_Center;
+		Vector3 m_Extents;
+
+		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+
+		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
+		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
+		public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
+		public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+
+		public void SetMinMax(Vector3 min, Vector3 max)
+		{
+			m_Extents = (max - min) * 0.5f;
+			m_Center = min + m_Extents;
+		}
+
+		public bool Contains(Vector3 point)
+		{
+			Vector3 lo = min, hi = max;
+			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
+		}
+
+		public bool Intersects(Bounds other)
+		{
+			Vector3 lo = min, hi = max, olo = other.min, ohi = other.max;
+			return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
+		}
+
+		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
+		public void Encapsulate(Bounds bounds)
+		{
+			Encapsulate(bounds.min);
+			Encapsulate(bounds.max);
+		}
+
+		public Vector3 ClosestPoint(Vector3 point) { return Vector3.Min(Vector3.Max(point, min), max); }
+		public float SqrDistance(Vector3 point) { return (ClosestPoint(point) - point).sqrMagnitude; }
+
+		// Slab test; distance is 0 when the ray starts inside.
+		public bool IntersectRay(Ray ray, out float distance)
+		{
+			distance = 0f;
+			float tMin = 0f, tMax = float.PositiveInfinity;
+			Vector3 lo = min, hi = max;
+			for (int i = 0; i < 3; i++)
+			{
+				float o = ray.origin[i], d = ray.direction[i];
+				if (Math.Abs(d) < 1e-8f)
+				{
+					if (o < lo[i] || o > hi[i]) return false;
+					continue;
+				}
+				float t1 = (lo[i] - o) / d, t2 = (hi[i] - o) / d;
+				if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+				tMin = Math.Max(tMin, t1);
+				tMax = Math.Min(tMax, t2);
+				if (tMin > tMax) return false;
+			}
+			distance = tMin;
+			return true;
+		}
+		// The world box around a local box once the transform moves, turns and scales it.
+		internal static Bounds ToWorld(Transform t, Bounds local)
+		{
+			Vector3 e = Vector3.Scale(local.extents, t.lossyScale);
+			Quaternion r = t.rotation;
+			Vector3 ext = Vector3.zero;
+			for (int i = 0; i < 3; i++)
+			{
+				Vector3 axis = Vector3.zero;
+				axis[i] = 1f;
+				axis = r * axis * Math.Abs(e[i]);
+				ext += new Vector3(Math.Abs(axis.x), Math.Abs(axis.y), Math.Abs(axis.z));
+			}
+			return new Bounds(t.TransformPoint(local.center), ext * 2f);
+		}
+
+		public static bool operator ==(Bounds a, Bounds b) { return a.center == b.center && a.extents == b.extents; }
+		public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
+		public override bool Equals(object other) { return other is Bounds && center.Equals(((Bounds)other).center) && extents.Equals(((Bounds)other).extents); }
+		public override int GetHashCode() { return center.GetHashCode() ^ (extents.GetHashCode() << 2); }
+		public override string ToString() { return "Center: " + m_Center + ", Extents: " + m_Extents; }
+	}
+}
