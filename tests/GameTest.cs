@@ -13,8 +13,8 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
-		Engine.Reset();
 		ResetGameStatics();
+		Engine.Reset();
 		Application.RegisterLogCallback(delegate(string condition, string stackTrace, LogType type) {
 			logged.Add(condition);
 		});
@@ -26,19 +26,28 @@ public abstract class GameTest : IDisposable
 		ResetGameStatics();
 	}
 
+	static Dictionary<FieldInfo, object> firstValues;
+
+	// Puts every static field of the game's classes back to the value it had when the first test
+	// began, as a new run of the player would have it (static events and singletons included).
 	static void ResetGameStatics()
 	{
-		foreach (Type type in typeof(GameStartup).Assembly.GetTypes())
+		if (firstValues == null)
 		{
-			if (type.IsGenericTypeDefinition) continue;
-			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			firstValues = new Dictionary<FieldInfo, object>();
+			foreach (Type type in typeof(GameStartup).Assembly.GetTypes())
 			{
-				if (field.IsLiteral || field.IsInitOnly) continue;
-				if (typeof(Delegate).IsAssignableFrom(field.FieldType) || field.FieldType == type)
+				if (type.IsGenericTypeDefinition) continue;
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					field.SetValue(null, null);
+					if (field.IsLiteral || field.IsInitOnly) continue;
+					firstValues[field] = typeof(Delegate).IsAssignableFrom(field.FieldType) || field.FieldType == type ? null : field.GetValue(null);
 				}
 			}
+		}
+		foreach (KeyValuePair<FieldInfo, object> first in firstValues)
+		{
+			first.Key.SetValue(null, first.Value);
 		}
 	}
 }

@@ -26,11 +26,14 @@ public class AirAmmoScript : MonoBehaviour
 
 	private float shotTime;
 	private bool ended;
+	private bool fired;
 
+	// The cannon gives its force to the ammo it has just fired and not yet marked shooted, so
+	// shooted is set on the next update.
 	public void SetState(int state)
 	{
-		if (state != STATE_SHOT || shooted) return;
-		shooted = true;
+		if (state != STATE_SHOT || fired) return;
+		fired = true;
 		shotTime = Time.time;
 		transform.position = cannonBarrelPosition;
 	}
@@ -38,6 +41,7 @@ public class AirAmmoScript : MonoBehaviour
 	void Update()
 	{
 		if (ended) return;
+		if (fired) shooted = true;
 		if (rotatingAmmo) transform.Rotate(0f, 0f, rotateSpeed * Time.deltaTime);
 		if (shooted && Time.time > shotTime + TimeWhenAmmoReachBird + extraLifeSeconds) end();
 	}

@@ -54,6 +54,9 @@ public class BeaconIsland_MainScript : MonoBehaviour
         previousInput = false;
         missionsSignAnimationCounter = 0.0f;
         this.showMissionsButtonTimer = -1.0f;
+        birdObject = createBirdObject(PlayerData.OwnUser);
+        birdObject.transform.position = birdMarker.position;
+        birdScript = birdObject.GetComponent<IslandBirdScript>();
         Analytics.SendEventAll(new AnalyticsObject("Main menu shown", null));
         StartCoroutine(LoadUICoroutine());
     }

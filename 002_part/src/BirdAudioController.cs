@@ -272,9 +272,8 @@ public class BirdAudioController : MonoBehaviour {
 		{
 			ls.Add(cf.clip.name);
 		}
-		// Random.Range with ints excludes the upper bound, so index is 1..Count-1 and the last
-		// clip in the list is never chosen; with one clip the result is 1, picking clip 0.
-		var index = UnityEngine.Random.Range(1, ls.Count);
+		// Random.Range with ints excludes the upper bound, so index is 1..Count: any clip can play.
+		var index = UnityEngine.Random.Range(1, ls.Count + 1);
 		pc.playlistVolume = introVolume;
         // An intro volume of 0 falls back to the shared vol.
         if (pc.playlistVolume == 0)
@@ -380,9 +379,9 @@ public class BirdAudioController : MonoBehaviour {
                 }
                 return;
             default:
-				// nro maps to clip nro-1 only while nro is below the clip count; otherwise song
+				// nro maps to clip nro-1 while the playlist has that many clips; otherwise song
 				// stays on the first clip.
-				if (nro < ls.Count)
+				if (nro <= ls.Count)
 				song = ls[nro - 1];
 
                 break;

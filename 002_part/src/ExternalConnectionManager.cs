@@ -70,7 +70,9 @@ public class ExternalConnectionManager
 		ExternalConnection connection = GetConnection(aPlatform);
 		if (!IsSupportedPlatform(aPlatform))
 		{
-			FireExternalFriendsReady(connection);
+			// Answered on the next frame, as a sign-in answers later: a button that connects on
+			// tap and listens again on the answer must not get it within its own tap.
+			UnityLayer.Instance.StartCoroutine(FireNextFrame(connection));
 		}
 		else if (FB.IsLoggedIn)
 		{
@@ -113,6 +115,12 @@ public class ExternalConnectionManager
 			_connections[aPlatform] = connection;
 		}
 		return connection;
+	}
+
+	private static System.Collections.IEnumerator FireNextFrame(ExternalConnection aConnection)
+	{
+		yield return null;
+		FireExternalFriendsReady(aConnection);
 	}
 
 	private static void FireExternalFriendsReady(ExternalConnection aConnection)

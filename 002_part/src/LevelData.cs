@@ -218,13 +218,15 @@ using LORNEREX;
 		
 	private static LevelData instance;
 	/// <summary>
-	/// Created lazily on first access and kept for the life of the process.
+	/// Created lazily on first access, filled from the level table that ships with the game
+	/// (WorldData.FillLevelData), and kept for the life of the process.
 	/// </summary>
 	public static LevelData Instance {
 		get {
 			if (instance == null)
 			{
 				instance = new LevelData();
+				WorldData.FillLevelData(instance);
 			}
 			return instance;
 		}

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The main menu's screen over the beacon island: the tent fuel meter, the litku meter and the
-/// missions button, hidden until the island shows it, which takes the island to the balloon.
+/// The main menu's screen over the beacon island: the tent fuel meter, the litku meter, the start
+/// button, which takes the island to the generator, and the missions button, hidden until the
+/// island shows it, which takes the island to the balloon.
 /// </summary>
 public class MainMenuController : MonoBehaviour
 {
@@ -26,6 +27,14 @@ public class MainMenuController : MonoBehaviour
 	public void ShowMissionsButton()
 	{
 		if (missionsButton != null) missionsButton.SetActive(true);
+	}
+
+	public void onClickStart()
+	{
+		BeaconIsland_MainScript island = (BeaconIsland_MainScript)FindObjectOfType(typeof(BeaconIsland_MainScript));
+		if (island != null && island.testCanClickStartButton()) {
+			island.startButtonClicked();
+		}
 	}
 
 	public void onClickMissions()

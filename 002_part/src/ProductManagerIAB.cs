@@ -92,6 +92,7 @@ public class ProductManagerIAB:IProductManagerExternal
 			foreach (var productID in BBProduct.CoinProducts) {
 
 						var skuDetails = _inventory.GetSkuDetails (productID.ToLower ());
+						if (skuDetails == null) continue;
 						Debug.LogDebug ("Android product:" + skuDetails.Title + ":" + skuDetails.PriceValue + " " + skuDetails.CurrencyCode + "\n", Debug.cat.IAP);
 						allPrices [productID] = skuDetails.PriceValue + " " + skuDetails.CurrencyCode;
 		}
@@ -103,6 +104,7 @@ public class ProductManagerIAB:IProductManagerExternal
 
 	void queryInventoryFailedEvent(string error) {
 		Debug.LogError("queryInventoryFailedEvent: " + error,Debug.cat.IAP);
+		ProductManager.Instance.FireProductPricesFailed(error);
 	}
 
 	//////////////////////PURCHASE EVENTS

@@ -7,10 +7,10 @@ public class ScoreAggregation : ParseObject {
 	public const string SCORE_KEY = "score";
 	public const string GEMS_KEY = "gems";
 	public const string STARS_KEY = "stars";
-	public const string SCOREAVG_KEY = "stars";
-	public const string GEMSAVG_KEY = "stars";
-	public const string STARSAVG_KEY = "stars";
-	public const string LEVELSCOMPLETED_KEY = "stars";
+	public const string SCOREAVG_KEY = "scoreAvg";
+	public const string GEMSAVG_KEY = "gemsAvg";
+	public const string STARSAVG_KEY = "starsAvg";
+	public const string LEVELSCOMPLETED_KEY = "levelsCompleted";
 
 	public ScoreAggregation () : base() {}
 	
@@ -53,25 +53,25 @@ public class ScoreAggregation : ParseObject {
 		set { SetProperty<int>(value,STARS_KEY); }
 	}
 	
-	[ParseFieldName("stars")]
+	[ParseFieldName("scoreAvg")]
 	public float scoreAvg {
 		get { return GetProperty<float>(SCOREAVG_KEY); }
 		set { SetProperty<float>(value,SCOREAVG_KEY); }
 	}
 	
-	[ParseFieldName("stars")]
+	[ParseFieldName("gemsAvg")]
 	public float gemsAvg {
 		get { return GetProperty<float>(GEMSAVG_KEY); }
 		set { SetProperty<float>(value,GEMSAVG_KEY); }
 	}
 	
-	[ParseFieldName("stars")]
+	[ParseFieldName("starsAvg")]
 	public float starsAvg {
 		get { return GetProperty<float>(STARSAVG_KEY); }
 		set { SetProperty<float>(value,STARSAVG_KEY); }
 	}
 	
-	[ParseFieldName("stars")]
+	[ParseFieldName("levelsCompleted")]
 	public int levelsCompleted {
 		get { return GetProperty<int>(LEVELSCOMPLETED_KEY); }
 		set { SetProperty<int>(value,LEVELSCOMPLETED_KEY); }

@@ -70,6 +70,7 @@ public class ShopInsufficientGoldController : MonoBehaviour
 
             GameObject go = NGUITools.AddChild(itemGrid.gameObject, itemPrefab);
             ShopCoinProductItemController cpic = go.GetComponent<ShopCoinProductItemController>();
+            cpic.product = coinProduct;
 
             cpic.amountText = BBMisc.FormatWithThousandSeparator(coinProduct.coinPrice);
             cpic.formattedPrice = coinProduct.FormattedPrice;

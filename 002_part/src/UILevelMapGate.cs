@@ -44,7 +44,7 @@ public class UILevelMapGate : UILevelMapNodeBase
 		base.Start();
 		levelMapWorld = NGUITools.FindInParents<UILevelMapWorld>(base.gameObject);
 		world = WorldData.Instance.GetWorld(levelMapWorld.worldIndex);
-		gate = null;
+		gate = LevelData.Instance.GetGateByIndex(gateIndex);
 		SetupSprites();
 		UpdateData();
 		EventDelegate.Add(GetComponent<UIWobbleButton>().onClickUpAnimationStarted, OnWobbleButtonClick);

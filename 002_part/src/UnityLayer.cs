@@ -56,6 +56,8 @@ public class UnityLayer : ProtectedSingleton<UnityLayer>
 
 	void Start()
 	{
+		// The treasure catalogue listens for the handshake to load the server's treasures.
+		TreasureManager.EnsureInstanceIsReady();
 		Authenticate();
 	}
 

@@ -1,11 +1,13 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The worlds and stages, built from LevelData's levels. A world holds 20 levels in four stages of
 /// five (the treasure map draws a 15-star path, three stars a level); its stage goals give the
 /// world's treasure fragments: the three star goals of stage n the pieces of treasure n, its
 /// diamond goal piece n of the last, legendary treasure. The worlds are rebuilt when LevelData's
-/// level count changes.
+/// level count changes. The levels and gates themselves come from the level table that ships with
+/// the game (FillLevelData).
 /// </summary>
 public class WorldData
 {
@@ -15,6 +17,8 @@ public class WorldData
 
 	// In level order; their treasures are named after them (egypt_t1, ireland_t1, ...).
 	private static readonly string[] WORLD_TITLES = { "Egypt", "Ireland" };
+
+	private const string LEVEL_TABLE_PATH = "levels";
 
 	private static WorldData _instance;
 
@@ -60,6 +64,63 @@ public class WorldData
 			}
 			return _instance;
 		}
+	}
+
+	/// <summary>
+	/// Fills aLevelData from the table Resources/levels, one row a line in play order: "level,id,
+	/// scene,index,title,description,stars to unlock,par tokens,par seconds,diamond score,version,
+	/// bonus,type,mood,zeppelin" or "gate,id,title,index,stars to unlock,unlock seconds,to next
+	/// world"; lines starting with # are comments. A gate holds the levels since the gate before
+	/// it, and after it the levels up to the next gate. Levels from index 1 on are not debug levels.
+	/// </summary>
+	public static void FillLevelData(LevelData aLevelData)
+	{
+		TextAsset table = Resources.Load<TextAsset>(LEVEL_TABLE_PATH);
+		if (table == null)
+		{
+			Debug.LogError("WorldData: no level table at Resources/" + LEVEL_TABLE_PATH);
+			return;
+		}
+		aLevelData.newInitFromJSON();
+		List<Level> levels = new List<Level>();
+		List<Stargate> gates = new List<Stargate>();
+		List<Level> sinceGate = new List<Level>();
+		Stargate lastGate = null;
+		foreach (string rawLine in table.text.Split('\n'))
+		{
+			string line = rawLine.Trim();
+			if (line.Length == 0 || line.StartsWith("#"))
+			{
+				continue;
+			}
+			string[] f = line.Split(',');
+			if (f[0] == "level" && f.Length >= 15)
+			{
+				Level level = new Level(int.Parse(f[1]), f[2], int.Parse(f[3]), f[4], f[5], int.Parse(f[6]), int.Parse(f[7]), int.Parse(f[8]), int.Parse(f[9]), int.Parse(f[10]), f[11] == "true", f[12], f[13], f[14] == "true");
+				levels.Add(level);
+				sinceGate.Add(level);
+				if (lastGate != null)
+				{
+					lastGate.LevelsAfter.Add(level);
+				}
+				if (level.Index >= 1)
+				{
+					aLevelData.addNonDebugLevelCount(1);
+				}
+			}
+			else if (f[0] == "gate" && f.Length >= 7)
+			{
+				lastGate = new Stargate(f[1], f[2], int.Parse(f[4]), int.Parse(f[3]), int.Parse(f[5]), sinceGate, f[6] == "true");
+				gates.Add(lastGate);
+				sinceGate = new List<Level>();
+			}
+			else
+			{
+				Debug.LogWarning("WorldData: skipped line \"" + line + "\"");
+			}
+		}
+		aLevelData.AddLevels(levels);
+		aLevelData.AddGates(gates);
 	}
 
 	public List<World> AllWorlds

@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK: a sign-in service not rebuilt here: never logged in; Login and AppRequest answer cancelled and API an error, at once.
+// Stand-in for the Facebook SDK: a sign-in service not rebuilt here: never logged in; Login and AppRequest answer cancelled and API an error, on the next frame (FBAnswers).
 using System.Collections.Generic;
 using Facebook;
 
@@ -49,7 +49,7 @@ public static class FB
 	{
 		if (callback != null)
 		{
-			callback(result);
+			FBAnswers.Post(delegate() { callback(result); });
 		}
 	}
 }

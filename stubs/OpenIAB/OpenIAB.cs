@@ -1,4 +1,4 @@
-// Stand-in for OpenIAB: billing that answers unpaid: every purchase fails ("unpaid") and the inventory holds no purchase and no listing, unless a test's own call (TestAnswerPaid, TestSetSkuDetails) says otherwise. Events fire on the next frame of the loop (see OpenIABEventManager).
+// Stand-in for OpenIAB: billing that answers unpaid: every purchase fails ("unpaid") and the inventory holds no purchase and no listing, unless a test's own call (TestAnswerPaid, TestSetSkuDetails, TestFailQueries) says otherwise. Events fire on the next frame of the loop (see OpenIABEventManager).
 using System.Collections.Generic;
 
 namespace OnePF
@@ -10,6 +10,7 @@ namespace OnePF
 
 		static Options options;
 		static bool answerPaid;
+		static string queryError;
 		static int orders;
 		static readonly Dictionary<string, SkuDetails> listings = new Dictionary<string, SkuDetails>();
 		static readonly List<Purchase> owned = new List<Purchase>();
@@ -18,6 +19,7 @@ namespace OnePF
 		{
 			options = null;
 			answerPaid = false;
+			queryError = null;
 			orders = 0;
 			listings.Clear();
 			owned.Clear();
@@ -27,6 +29,12 @@ namespace OnePF
 		public static void TestAnswerPaid(bool paid)
 		{
 			answerPaid = paid;
+		}
+
+		// For tests only: every inventory query fails with this error (null: queries answer again).
+		public static void TestFailQueries(string error)
+		{
+			queryError = error;
 		}
 
 		// For tests only: the store lists this product (by its Sku) with its price.
@@ -43,6 +51,11 @@ namespace OnePF
 
 		public static void queryInventory(string[] skus)
 		{
+			if (queryError != null)
+			{
+				OpenIABEventManager.QueryInventoryFailed(queryError);
+				return;
+			}
 			Inventory inventory = new Inventory();
 			foreach (Purchase purchase in owned)
 			{

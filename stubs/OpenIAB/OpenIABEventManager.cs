@@ -85,6 +85,11 @@ namespace OnePF
 			Post(() => { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(inventory); });
 		}
 
+		internal static void QueryInventoryFailed(string error)
+		{
+			Post(() => { if (queryInventoryFailedEvent != null) queryInventoryFailedEvent(error); });
+		}
+
 		internal static void PurchaseSucceeded(Purchase purchase)
 		{
 			Post(() => { if (purchaseSucceededEvent != null) purchaseSucceededEvent(purchase); });

@@ -31,7 +31,8 @@ namespace UnityEngine
 		}
 
 		public static void LoadLevel(string name) { Engine.LoadScene(name, false); }
-		public static void LoadLevelAdditive(string name) { Engine.LoadScene(name, true); }
+		// As in Unity, an additive load takes effect at the end of the frame (here: at the start of the next step).
+		public static void LoadLevelAdditive(string name) { LoadLater(name, true); }
 		public static AsyncOperation LoadLevelAsync(string name) { return LoadLater(name, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return LoadLater(name, true); }
 		static AsyncOperation LoadLater(string name, bool additive)

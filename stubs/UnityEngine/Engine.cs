@@ -225,8 +225,12 @@ namespace UnityEngine
 				foreach (GameObject g in objects.ToArray())
 					if (!g.destroyed && g.transform.parent == null && !g.keep && !IsAsset(g)) DestroyNow(g);
 			int index = new List<string>(Scenes.Keys).IndexOf(name);
-			Application.loadedLevelName = name;
-			Application.loadedLevel = index;
+			// As in Unity, an additive load leaves the loaded level's name and index as they were.
+			if (!additive)
+			{
+				Application.loadedLevelName = name;
+				Application.loadedLevel = index;
+			}
 			Action build;
 			if (Scenes.TryGetValue(name, out build) && build != null) build();
 			SendToAll("OnLevelWasLoaded", index);
