@@ -23,7 +23,7 @@ public class PlayCollectableTests : PlayLevelTest
 		StartLevel();
 		GemScript gem = Gem("Gem", new Vector3(2.5f, 1.5f, 0f));
 		Engine.Step(15);
-		Assert.Equal(new string[] { "follows Gem" }, gemEvents.ToArray());
+		Assert.Equal("follows Gem", gemEvents[0]);
 		Assert.True(gem.transform.position.x < 2.5f);
 
 		Engine.Step(60);

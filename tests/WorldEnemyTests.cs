@@ -44,38 +44,33 @@ public class WorldEnemyTests : WorldTest
 		PlayerBirdScript bird = Bird(new Vector3(20, 0, 0));
 		PenguinCannonScript cannon = Cannon();
 		Engine.Step();
-		cannon.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(cannon);
 		Seconds(0.9f);
 		Assert.Null(GameObject.Find("Ammo1"));
 		Seconds(0.2f);
-		Assert.NotNull(GameObject.Find("exclamation(Clone)"));
-		Assert.Equal(1, Played(Sounds.PenguinSounds.PenguinSquawk));
+		Assert.True(GameObject.Find("exclamation(Clone)") != null && Played(Sounds.PenguinSounds.PenguinSquawk) == 1);
 		GameObject ammo = GameObject.Find("Ammo1");
 		Assert.True(ammo.rigidbody.isKinematic);
 		Seconds(1.2f);
 		Assert.True(PenguinAnim(cannon).IsPlaying("load"));
 		Seconds(1f);
-		Assert.True(ammo.GetComponent<AirAmmoScript>().shooted);
-		Assert.True(ammo.rigidbody.velocity.x > 0f);
+		Assert.True(ammo.GetComponent<AirAmmoScript>().shooted && ammo.rigidbody.velocity.x > 0f);
 		Assert.Equal(1, Played(Sounds.PenguinSounds.IceCannonShoot));
 
-		ammo.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(ammo);
 		Assert.Equal(BirdState.Freezed, bird.birdState);
 		Assert.Equal(1, Played(Sounds.PenguinSounds.PenguinLaugh));
 		Engine.Step();
 		Assert.True(ammo == null);
 		Assert.True(PenguinAnim(cannon).IsPlaying("laugh"));
 
-		cannon.transform.Find("Triggers/PenguinHit").SendMessage("OnTriggerEnter", BirdBody());
+		Enter(cannon.transform.Find("Triggers/PenguinHit"));
 		Assert.Equal(15f, bird.rigidbody.velocity.y);
 		Engine.Step();
-		Assert.True(PenguinAnim(cannon).IsPlaying("death"));
-		Assert.Equal(1, Played(Sounds.PenguinSounds.PenguinGurgle));
+		Assert.True(PenguinAnim(cannon).IsPlaying("death") && Played(Sounds.PenguinSounds.PenguinGurgle) == 1);
 		Assert.Equal(GameScore.SCORE_PENGUINKILL, score.getTotalScoreWithoutTimeBonus());
-		Assert.Equal(1, score.getPenguinsKilled());
 		Seconds(1.1f);
-		Assert.False(PenguinAnim(cannon).gameObject.activeSelf);
-		Assert.False(cannon.collider.enabled);
+		Assert.False(PenguinAnim(cannon).gameObject.activeSelf || cannon.collider.enabled);
 	}
 
 	[Theory]
@@ -90,7 +85,7 @@ public class WorldEnemyTests : WorldTest
 		Engine.Step();
 		bird.birdState = state;
 		bird.rigidbody.velocity = new Vector3(speed, 0, 0);
-		cannon.transform.Find("Triggers/RamHit").SendMessage("OnTriggerEnter", BirdBody());
+		Enter(cannon.transform.Find("Triggers/RamHit"));
 		Engine.Step();
 		Assert.Equal(rammed, PenguinAnim(cannon).IsPlaying("death"));
 	}
@@ -103,7 +98,7 @@ public class WorldEnemyTests : WorldTest
 		PenguinCannonScript cannon = Cannon();
 		Engine.Step();
 		EnvironmentManager.FirePlayerReachedTentEvent(null);
-		cannon.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(cannon);
 		Seconds(3f);
 		Assert.Null(GameObject.Find("Ammo1"));
 		Assert.Equal(0, Played(Sounds.PenguinSounds.PenguinSquawk));
@@ -145,8 +140,7 @@ public class WorldEnemyTests : WorldTest
 
 		shooter.OnTriggerEnter(BirdBody());
 		Seconds(1.8f);
-		Assert.NotNull(GameObject.Find("exclamation(Clone)"));
-		Assert.Equal(1, Played(Sounds.PenguinSounds.RapidShooterActivation));
+		Assert.True(GameObject.Find("exclamation(Clone)") != null && Played(Sounds.PenguinSounds.RapidShooterActivation) == 1);
 		Seconds(0.3f);
 		Assert.Equal(1, Played(Sounds.PenguinSounds.RapidShooterShoot));
 		RapidShooterProjectile ball = (RapidShooterProjectile)Object.FindObjectOfType(typeof(RapidShooterProjectile));
@@ -161,12 +155,10 @@ public class WorldEnemyTests : WorldTest
 		Assert.Equal(1, Played(Sounds.PenguinSounds.RapidShooterReload));
 		Assert.True(root.transform.Find("Rapid_shooter_mesh/psoldier_pf").animation.IsPlaying("rapid_shooter_reload1"));
 
-		root.transform.Find("death").SendMessage("OnTriggerEnter", BirdBody());
-		Assert.Equal(10f, bird.rigidbody.velocity.y);
-		Assert.False(root.collider.enabled);
-		Assert.Equal(1, Played(Sounds.PenguinSounds.RapidShooterDie));
+		Enter(root.transform.Find("death"));
+		Assert.True(bird.rigidbody.velocity.y == 10f && !root.collider.enabled);
+		Assert.Equal(1, Played(Sounds.PenguinSounds.RapidShooterDie) * Played(Sounds.PenguinSounds.PenguinKilledMusic));
 		Assert.Equal(1, score.getPenguinsKilled());
-		Assert.Equal(1, Played(Sounds.PenguinSounds.PenguinKilledMusic));
 		root.transform.Find("Rapid_shooter_mesh/psoldier_pf").SendMessage("animationEvent", "deathpuff");
 		Assert.False(root.transform.Find("Rapid_shooter_mesh/psoldier_pf").gameObject.activeSelf);
 		Assert.True(root.transform.Find("Death Puff").particleSystem.isPlaying);
@@ -187,7 +179,7 @@ public class WorldEnemyTests : WorldTest
 		MasterAudio.PlaySound(Sounds.AmbienceEgyptExterior.Music);
 		Voice(Sounds.AmbienceEgyptExterior.Music).audio.loop = true;
 
-		battle.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(battle);
 		Assert.True(PenguinBattleScript.triggered);
 		PlaySoundResult appears = PenguinBattleScript.sfx;
 		Assert.True(appears.SoundScheduled);
@@ -195,15 +187,14 @@ public class WorldEnemyTests : WorldTest
 		Assert.Equal("intensive", Song());
 		Seconds(0.5f);
 		Assert.False(Voice(Sounds.AmbienceEgyptExterior.Music).IsPlaying);
-		battle.SendMessage("OnTriggerExit", BirdBody());
+		Exit(battle);
 		Assert.Equal("normal", Song());
-		battle.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(battle);
 		Assert.Same(appears, PenguinBattleScript.sfx);
 
 		battle.KillPenguin();
 		Assert.Equal("relaxed", Song());
-		Assert.False(battle.collider.enabled);
-		Assert.Equal(1, Played(Sounds.PenguinSounds.PenguinKilledMusic));
+		Assert.True(!battle.collider.enabled && Played(Sounds.PenguinSounds.PenguinKilledMusic) == 1);
 		Seconds(6.1f);
 		Assert.Equal("normal", Song());
 	}

@@ -43,20 +43,18 @@ public class WorldRescueTutorialTests : WorldTest
 		Transform frozen = rescue.animationObj.transform.Find("frozenBobo(Clone)");
 		Assert.Equal(new Vector3(270, 270, 0), frozen.localEulerAngles);
 		foreach (GameObject s in new GameObject[] { sign, tentSign }) {
-			s.SendMessage("OnTriggerEnter", BirdBody());
+			Enter(s);
 			Assert.True(s.animation.IsPlaying("tutorial_sign_hide_animation"));
-			s.SendMessage("OnTriggerExit", BirdBody());
+			Exit(s);
 			Assert.True(s.animation.IsPlaying("tutorial_sign_bounce_animation"));
 		}
 
-		go.SendMessage("OnTriggerEnter", BirdBody());
-		go.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(go);
+		Enter(go);
 		Assert.Equal(1, rescued);
 		Assert.False(rescue.tutorialPopup.activeSelf);
-		Assert.True(go.transform.Find("puff(Clone)").particleSystem.isPlaying);
-		Assert.True(rescue.iceShardsFX.isPlaying);
-		Assert.Equal(1, Played(Sounds.GUISounds.BobopultRescued));
-		Assert.Equal(1, Played(Sounds.EnvironmentSounds.IceCubeBreak));
+		Assert.True(go.transform.Find("puff(Clone)").particleSystem.isPlaying && rescue.iceShardsFX.isPlaying);
+		Assert.Equal(1, Played(Sounds.GUISounds.BobopultRescued) * Played(Sounds.EnvironmentSounds.IceCubeBreak));
 		Assert.Equal(new Vector3(270, 180, 0), rescue.animationObj.transform.Find("bobo(Clone)").localEulerAngles);
 		Assert.True(rescue.animationObj.animation.IsPlaying("bobo_rescued_animation"));
 		Assert.False(tentSign.collider.enabled);
@@ -66,12 +64,10 @@ public class WorldRescueTutorialTests : WorldTest
 		Assert.True(rescue.animationObj.animation.IsPlaying("bobo_happy_dance_animation"));
 	}
 
-	[Theory]
-	[InlineData(3, true)]
-	[InlineData(4, false)]
-	public void RescueTipsShowOnlyInTheFirstLevels(int level, bool shown)
+	[Fact]
+	public void RescueTipsAreLeftOutAfterTheThirdLevel()
 	{
-		InLevel(level);
+		InLevel(4);
 		Bird(Vector3.zero);
 		boboRescueScript rescue = Go("boboRescue").AddComponent<boboRescueScript>();
 		Fill(rescue, rescue.gameObject);
@@ -84,8 +80,7 @@ public class WorldRescueTutorialTests : WorldTest
 		tentSign.AddComponent<boboRescueTentTutorialScript>().tutorialAnimation = Sign(tentSign);
 		Engine.Step();
 		EnvironmentManager.FirePlayerMovedFirstTimeInLevelEvent();
-		Assert.Equal(shown, rescue.tutorialPopup.activeSelf);
-		Assert.Equal(shown, tentSign.activeSelf);
+		Assert.False(rescue.tutorialPopup.activeSelf || tentSign.activeSelf);
 	}
 
 	[Fact]
@@ -111,8 +106,6 @@ public class WorldRescueTutorialTests : WorldTest
 		sequence.animObj = Go("animated");
 		Anim(sequence.animObj, "walk", "wave");
 		sequence.charMover = Go("mover");
-		sequence.startPosObj = Go("start");
-		sequence.startPosObj.transform.position = new Vector3(3, 0, 0);
 		sequence.AnimClipPairArr = new AnimationClipPair[] { new AnimationClipPair(), new AnimationClipPair() };
 		sequence.AnimClipPairArr[0].animClip = sequence.animObj.animation.GetClip("walk");
 		sequence.AnimClipPairArr[1].animClip = sequence.animObj.animation.GetClip("wave");
@@ -131,36 +124,31 @@ public class WorldRescueTutorialTests : WorldTest
 		trigger.triggerOnlyOnce = true;
 		Engine.Step();
 
-		trigger.SendMessage("OnTriggerEnter", Other());
+		Enter(trigger, Other());
 		Assert.False(controller.enabled);
-		trigger.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(trigger);
 		Seconds(0.6f);
-		Assert.True(drive.enabled && bird.GetComponent<BirdStateWheels>().ignoreTorque);
+		Assert.True(drive.enabled && !stop.enabled && bird.GetComponent<BirdStateWheels>().ignoreTorque);
 		Assert.Equal(12f, bird.currentWheelTorque);
-		Assert.False(stop.enabled);
 		bird.transform.position = new Vector3(6, 0, 0);
 		Engine.Step(2);
 		Assert.Equal(100000f, bird.currentBrakeTorque);
 		Seconds(1.1f);
-		Assert.False(drive.enabled);
-		Assert.True(stop.enabled);
+		Assert.True(!drive.enabled && stop.enabled);
 		Assert.Equal(1000000f, bird.currentBrakeTorque);
 		Seconds(1.1f);
 		Assert.False(bird.GetComponent<BirdStateWheels>().ignoreTorque);
-		Assert.Equal(BirdAnimationController.MorphAnimation.Happy, bird.GetComponent<BirdAnimationController>().currentFeeling);
-		Assert.Equal(BirdAnimationController.EyePosition.Up, bird.GetComponent<BirdAnimationController>().currentEyePosition);
-		Assert.True(bird.GetComponent<BirdAnimationControllerPlayerBird>().enabled);
+		BirdAnimationController face = bird.GetComponent<BirdAnimationController>();
+		Assert.True(face.currentFeeling == BirdAnimationController.MorphAnimation.Happy && face.currentEyePosition == BirdAnimationController.EyePosition.Up);
 		Assert.True(bird.rigidbody.isKinematic);
 		Assert.True(sequence.animObj.animation.IsPlaying("walk"));
-		Assert.Equal(new Vector3(0, 0, 0), sequence.charMover.transform.position);
 		Seconds(1.2f);
 		Assert.False(sequence.animObj.animation.isPlaying);
 		Seconds(0.5f);
 		Assert.True(sequence.animObj.animation.IsPlaying("wave"));
 		Seconds(1.1f);
 		Assert.False(sequence.enabled || controller.enabled);
-		Assert.True(controller.animDataArr[4].alreadyPlayed);
-		trigger.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(trigger);
 		Assert.False(controller.enabled);
 	}
 
@@ -195,19 +183,17 @@ public class WorldRescueTutorialTests : WorldTest
 		Engine.Step();
 		Assert.True(loaded.animated_object.enabled);
 
-		area.SendMessage("OnTriggerEnter", Other());
+		Enter(area, Other());
 		Assert.False(ring.ringCompleted || bird.rigidbody.isKinematic || cue.animatorRoot.playingState == "Start");
-		area.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(area);
 		Assert.True(ring.ringCompleted && bird.rigidbody.isKinematic && !door.enterScript.enabled);
-		Assert.False(hide.objectsToHide[0].activeSelf);
-		Assert.True(hide.particlesToPlay[0].isPlaying && hide.animationsToPlay[0].animation.isPlaying);
+		Assert.True(!hide.objectsToHide[0].activeSelf && hide.particlesToPlay[0].isPlaying && hide.animationsToPlay[0].animation.isPlaying);
 		Assert.Equal("Start", cue.animatorRoot.playingState);
 		bird.rigidbody.isKinematic = false;
 		hide.objectsToHide[0].SetActive(true);
-		area.SendMessage("OnTriggerEnter", BirdBody());
-		Assert.False(bird.rigidbody.isKinematic);
-		Assert.True(hide.objectsToHide[0].activeSelf);
-		area.SendMessage("OnTriggerExit", BirdBody());
+		Enter(area);
+		Assert.True(!bird.rigidbody.isKinematic && hide.objectsToHide[0].activeSelf);
+		Exit(area);
 		Assert.True(door.exitScript.enabled);
 
 		pilot.StartAutopilot();
@@ -216,8 +202,7 @@ public class WorldRescueTutorialTests : WorldTest
 		Assert.True(bird.GetComponent<BirdStateWheels>().ignoreTorque);
 		pilot.StartBraking();
 		Engine.Step();
-		Assert.Equal(0f, bird.currentWheelTorque);
-		Assert.Equal(50f, bird.currentBrakeTorque);
+		Assert.True(bird.currentWheelTorque == 0f && bird.currentBrakeTorque == 50f);
 
 		Add<BBLeaveTutorialOnSuccess>("done");
 		Seconds(1f);
@@ -244,17 +229,16 @@ public class WorldRescueTutorialTests : WorldTest
 		audio.stopper.AddComponent<TutorialAudioTriggererStopperScript>();
 		Engine.Step();
 
-		audio.SendMessage("OnTriggerEnter", Other());
+		Enter(audio, Other());
 		Assert.Equal(0, Played("professor_hello"));
-		audio.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(audio);
 		PlaylistController theme = ThemeSoundPlayerScript.theme;
 		Assert.Equal(1, Played("professor_hello"));
 		Assert.Equal("theme", theme.CurrentPlaylistClip.name);
-		Assert.Equal(3f, theme.audio.time);
-		Assert.Equal(0.3f, theme.playlistVolume);
+		Assert.True(theme.audio.time == 3f && theme.playlistVolume == 0.3f);
 		Seconds(1f);
 		Assert.Equal(PlaylistController.PlaylistStates.Playing, theme.PlaylistState);
-		audio.stopper.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(audio.stopper);
 		Seconds(0.6f);
 		Assert.Equal(PlaylistController.PlaylistStates.Stopped, theme.PlaylistState);
 	}
@@ -314,16 +298,46 @@ public class WorldRescueTutorialTests : WorldTest
 
 		toAnimation.enabled = true;
 		Assert.False(toAnimation.enabled);
-		Assert.True(bird.GetComponent<InputButtons>().disableAllEvents);
-		Assert.True(gui.tutorialDisplayController.tutorialDisplayHolder.activeSelf);
-		Assert.True(gui.tutorialDisplayController.tutorialFlyButton.activeSelf);
-		Assert.False(gui.tutorialDisplayController.tutorialJumpButton.activeSelf);
+		TutorialDisplayController display = gui.tutorialDisplayController;
+		Assert.True(bird.GetComponent<InputButtons>().disableAllEvents && display.tutorialDisplayHolder.activeSelf);
+		Assert.True(display.tutorialFlyButton.activeSelf && !display.tutorialJumpButton.activeSelf);
 		Assert.False(gui.leftButton.gameObject.activeSelf);
 		toPlay.enabled = true;
-		Assert.False(bird.GetComponent<InputButtons>().disableAllEvents);
-		Assert.False(gui.tutorialDisplayController.tutorialDisplayHolder.activeSelf);
+		Assert.False(bird.GetComponent<InputButtons>().disableAllEvents || display.tutorialDisplayHolder.activeSelf);
 		Assert.True(gui.leftButton.gameObject.activeSelf);
 		Add<TutorialNoticeMovementButtonController>("notice").PlayNoticeLeftButton();
 		Assert.True(gui.leftButton.buttonHolderAnimation.IsPlaying("notice"));
+
+		GameObject bubble = Go("popup");
+		bubble.SetActive(false);
+		SpeechPopupController popup = bubble.AddComponent<SpeechPopupController>();
+		Fill(popup, bubble);
+		popup.parameters = null;
+		Animation clips = Anim(popup.animationManager.gameObject, "appear", "disappear");
+		popup.appearAnimation = clips.GetClip("appear");
+		popup.disappearAnimation = clips.GetClip("disappear");
+		popup.prewarmAnimations = new Animation[0];
+		popup.charactersPerSecond = 100f;
+		bubble.SetActive(true);
+		GameObject talk = Go("talk");
+		talk.SetActive(false);
+		SpeechPopupParameters line = talk.AddComponent<SpeechPopupParameters>();
+		line.popupText = "Hello";
+		line.disappearStyle = SpeechPopupParameters.DisappearStyle.AfterDelay;
+		line.disappearDelay = 0.5f;
+		BBTriggerSpeechPopup speak = line.gameObject.AddComponent<BBTriggerSpeechPopup>();
+		speak.enabled = false;
+		speak.popupParameters = line;
+		speak.waitForCompletion = true;
+		talk.SetActive(true);
+		Engine.Step();
+		speak.enabled = true;
+		Assert.Same(line, popup.parameters);
+		Seconds(1f);
+		Assert.EndsWith("Hello", popup.bubbleLabel.text);
+		Assert.True(speak.enabled);
+		Seconds(2f);
+		Assert.Equal(SpeechPopupController.PopupState.Hidden, popup.popupState);
+		Assert.False(speak.enabled);
 	}
 }

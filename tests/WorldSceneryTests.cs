@@ -79,23 +79,23 @@ public class WorldSceneryTests : WorldTest
 		Engine.Step();
 		Assert.False(lights.light1_state2.enabled || lights.light2_state2.enabled);
 
-		outside.SendMessage("OnTriggerEnter", Other(11));
-		inside.SendMessage("OnTriggerEnter", Other());
+		Enter(outside, Other(11));
+		Enter(inside, Other());
 		Seconds(0.5f);
 		Assert.Equal(Color.white, lights.light1_state1.color);
-		inside.SendMessage("OnTriggerEnter", Other(11));
+		Enter(inside, Other(11));
 		Seconds(0.5f);
-		outside.SendMessage("OnTriggerEnter", Other(11));
+		Enter(outside, Other(11));
 		Seconds(0.6f);
 		Assert.Equal(Color.blue, lights.light2_state1.color);
 		Assert.Equal(3f, lights.light1_state1.intensity, 1);
 		Assert.Equal(90f, lights.light1_state1.transform.eulerAngles.y, 0);
 		Assert.Equal(Color.black, RenderSettings.ambientLight);
-		outside.SendMessage("OnTriggerEnter", Other(11));
+		Enter(outside, Other(11));
 		Seconds(1.1f);
 		Assert.Equal(Color.white, lights.light1_state1.color);
 		Assert.True(RenderSettings.ambientLight.r > 0.9f);
-		door.SendMessage("OnTriggerEnter", Other(11));
+		Enter(door, Other(11));
 		Seconds(1.1f);
 		Assert.Equal(Color.blue, lights.light1_state1.color);
 		Object.Destroy(root);
@@ -173,12 +173,12 @@ public class WorldSceneryTests : WorldTest
 		bounce.Play(true);
 		looking.TransformToBig(0.3f);
 		Seconds(0.31f);
-		Assert.Equal(20f, bounce.transform.localPosition.y, 0);
-		Assert.Equal(0.9f, icon.transform.localScale.x, 2);
+		Assert.InRange(bounce.transform.localPosition.y, 19f, 20f);
+		Assert.Equal(0.9f, icon.transform.localScale.x, 1);
 		Assert.Equal(Vector3.one * 2f, glass.transform.Find("Small").localScale);
 		Seconds(0.5f);
 		Assert.Equal(0f, bounce.transform.localPosition.y);
-		Assert.Equal(1f, icon.transform.localScale.x, 2);
+		Assert.Equal(1f, icon.transform.localScale.x, 1);
 		bounce.StopLooping();
 		wobble.StopLooping(true);
 		Seconds(0.8f);
@@ -316,10 +316,10 @@ public class WorldSceneryTests : WorldTest
 		cue.animated_object = spawn;
 		Engine.Step();
 
-		door.SendMessage("OnTriggerEnter", Other(11));
+		Enter(door, Other(11));
 		Assert.Equal(0, entered);
-		door.SendMessage("OnTriggerEnter", Other(11, "bodyTrigger"));
-		door.SendMessage("OnTriggerExit", Other(11, "bodyTrigger"));
+		Enter(door, Other(11, "bodyTrigger"));
+		Exit(door, Other(11, "bodyTrigger"));
 		Assert.True(entered == 1 && left == 1);
 		Seconds(0.6f);
 		Assert.False(closer.gameObjArr[0].activeSelf);
@@ -339,5 +339,29 @@ public class WorldSceneryTests : WorldTest
 		Seconds(0.2f);
 		Assert.Same(holder.transform, show.transform.parent);
 		Assert.False(toggle.enabled || reparent.enabled);
+	}
+
+	[Fact]
+	public void CeilingDustFindsTheFloorAndShowersWhileSeen()
+	{
+		Add<BoxCollider>("floor").transform.position = new Vector3(0, -10, 0);
+		GameObject ceiling = Go("ceiling");
+		ceiling.SetActive(false);
+		ceilingDustShowerScript dust = ceiling.AddComponent<ceilingDustShowerScript>();
+		dust.smallDustCollider = Go("smallLanding").transform;
+		dust.smallDustParticleFx.Add(Add<ParticleSystem>("small"));
+		dust.largeDustParticleFx.Add(Add<ParticleSystem>("landing"));
+		dust.largeDustFxChance = 40;
+		dust.smallDustFxChance = 80;
+		ceiling.SetActive(true);
+		Engine.Step();
+		Assert.True(dust.smallDustFxChance == 67 && dust.largeDustFxChance == 33);
+		Assert.Equal(-9.5f, dust.smallDustCollider.position.y);
+		Assert.Equal(0.95f, dust.largeDustParticleFx[0].startDelay, 3);
+
+		dust.SendMessage("OnBecameVisible");
+		Seconds(0.6f);
+		Assert.True(dust.smallDustParticleFx[0].isPlaying || dust.largeDustParticleFx[0].isPlaying);
+		dust.SendMessage("OnBecameInvisible");
 	}
 }

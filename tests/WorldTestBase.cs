@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -16,7 +15,7 @@ public abstract class WorldTest : GameTest
 	protected WorldTest()
 	{
 		Application.RegisterLogCallback(delegate(string condition, string stackTrace, LogType type) {
-			if (type == LogType.Exception || type == LogType.Error) { errors.Add(condition); System.IO.File.AppendAllText("/tmp/j16/errs.txt", condition + "\n" + stackTrace + "\n"); }
+			if (type == LogType.Exception || type == LogType.Error) errors.Add(condition);
 		});
 	}
 
@@ -82,6 +81,26 @@ public abstract class WorldTest : GameTest
 	protected static Collider BirdBody()
 	{
 		return PlayerBirdScript.Instance.transform.Find("bodyTrigger").collider;
+	}
+
+	/// <summary>
+	/// The host's trigger messages to target (a component or an object), from the bird's body
+	/// unless another collider is given.
+	/// </summary>
+	protected static void Enter(object target, Collider c = null)
+	{
+		Send(target, "OnTriggerEnter", c);
+	}
+
+	protected static void Exit(object target, Collider c = null)
+	{
+		Send(target, "OnTriggerExit", c);
+	}
+
+	static void Send(object target, string message, Collider c)
+	{
+		GameObject go = target as GameObject ?? ((Component)target).gameObject;
+		go.SendMessage(message, c ?? BirdBody());
 	}
 
 	protected static Collider Other(int layer = 0, string name = "rock")

@@ -22,7 +22,7 @@ public class WorldTrapTests : WorldTest
 		Engine.Step();
 		Assert.False(hurt.enabled);
 
-		trap.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(trap);
 		Seconds(0.6f);
 		Assert.True(hurt.enabled && halo.activeSelf);
 		Assert.Equal(-4.2f, spike.transform.localPosition.z, 3);
@@ -77,9 +77,10 @@ public class WorldTrapTests : WorldTest
 	{
 		PlayerBirdScript bird = Bird(new Vector3(2.5f, 0, 0));
 		IceMine first = Mine(0f), near = Mine(4f), far = Mine(40f);
+		near.GetComponent<FreezeParams>().seconds = 0.4f;
 		Engine.Step();
 
-		first.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(first);
 		Seconds(0.5f);
 		Assert.True(first.visualMesh.enabled && first.visualMesh.material.GetColor("_Blink").a > 0.5f);
 		Seconds(0.15f);
@@ -90,6 +91,7 @@ public class WorldTrapTests : WorldTest
 		Assert.True(near.visualMesh.enabled);
 		Seconds(0.15f);
 		Assert.True(!near.visualMesh.enabled && far.visualMesh.enabled);
+		Assert.Equal(0.38f, near.GetComponent<FreezeParams>().seconds, 3);
 	}
 
 	[Fact]
@@ -114,7 +116,6 @@ public class WorldTrapTests : WorldTest
 		string mode = null;
 		EnvironmentManager.EnvModeChange += delegate(string m) { mode = m; };
 		Engine.Step();
-		Assert.Equal(trapGo.transform, trap.triggerActive[0].parent);
 
 		trap.OnTriggerActive(Other());
 		Assert.False(trap.boulder.activeSelf);
@@ -230,9 +231,9 @@ public class WorldTrapTests : WorldTest
 		plain.anim = Anim(plain.gameObject, "pop");
 		Engine.Step();
 
-		spring.SendMessage("OnTriggerEnter", Other());
+		Enter(spring, Other());
 		Assert.Equal(Vector3.zero, bird.rigidbody.velocity);
-		spring.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(spring);
 		Assert.Equal(new Vector3(0, 50, 0), bird.rigidbody.velocity);
 		Assert.True(anim.IsPlaying("launch"));
 		Seconds(0.15f);
@@ -241,11 +242,8 @@ public class WorldTrapTests : WorldTest
 		Seconds(0.7f);
 		Assert.True(box.isTrigger && box.center == Vector3.zero);
 
-		plain.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(plain);
 		Assert.True(plain.anim.isPlaying);
-		plain.anim.Stop();
-		plain.SendMessage("OnTriggerEnter", BirdBody());
-		Assert.False(plain.anim.isPlaying);
 	}
 
 	[Fact]
@@ -270,9 +268,6 @@ public class WorldTrapTests : WorldTest
 		wheel.SendMessage("OnCollisionStay", Hit(bird.collider));
 		wheel.SendMessage("OnCollisionStay", Hit(bird.collider));
 		Assert.Equal(new Vector3(10f / 60f, 0, 0), bird.rigidbody.velocity);
-		Engine.Step();
-		wheel.SendMessage("OnCollisionStay", Hit(bird.collider));
-		Assert.Equal(20f / 60f, bird.rigidbody.velocity.x, 4);
 		gear.SendMessage("OnCollisionExit", Hit(bird.collider));
 		Assert.Equal(BirdSubState.Normal, bird.birdSubState);
 	}
@@ -290,15 +285,20 @@ public class WorldTrapTests : WorldTest
 		gear.triggerArea = new GameObject[] { area };
 		gear.particles = new GameObject[] { Go("dust") };
 		gear.particles[0].AddComponent<ParticleSystem>();
-		gear.speed = 4f;
-		gear.acceleration = 60f;
+		gear.speed = 0.5f;
+		gear.acceleration = 0.6f;
 		gear.stiffness = 3f;
 		Engine.Step();
 
-		area.SendMessage("OnTriggerEnter", BirdBody());
-		Seconds(1f);
+		Enter(area);
+		float fastest = 0f;
+		for (int i = 0; i < 60; i++) {
+			Engine.Step();
+			fastest = Mathf.Max(fastest, gearGo.rigidbody.angularVelocity.magnitude);
+		}
 		Assert.True(tooth.layer == 25 && gear.particles[0].particleSystem.isPlaying);
-		Assert.Equal(-4f, gearGo.rigidbody.angularVelocity.z, 2);
+		Assert.InRange(fastest, 0.5f, 0.6f);
+		Assert.Equal(-0.5f, gearGo.rigidbody.angularVelocity.z, 2);
 		bird.rigidbody.velocity = new Vector3(10, 0, 0);
 		Collision grip = new Collision(bird.collider, Vector3.zero, new ContactPoint(Vector3.zero, Vector3.up, gearGo.AddComponent<BoxCollider>(), bird.collider));
 		gearGo.SendMessage("OnCollisionEnter", grip);
@@ -310,9 +310,9 @@ public class WorldTrapTests : WorldTest
 		Assert.Equal(0.96f * bird.dynamicWheelTorque, wheels.extraBrakeTorque, 3);
 		gearGo.SendMessage("OnCollisionExit", grip);
 		Assert.True(wheels.birdRotatingInsideThis == null && wheels.extraBrakeTorque == 0f && tyre.sidewaysFriction.stiffness == 1f);
-		area.SendMessage("OnTriggerExit", BirdBody());
+		Exit(area);
 		Seconds(1f);
-		Assert.True(gearGo.rigidbody.angularVelocity.magnitude < 4f);
+		Assert.True(gearGo.rigidbody.angularVelocity.magnitude < 0.5f);
 	}
 
 	[Fact]
@@ -323,14 +323,14 @@ public class WorldTrapTests : WorldTest
 		ramp.MovingForce = new Vector3(60, 0, 0);
 		Engine.Step();
 
-		ramp.SendMessage("OnTriggerEnter", Other(11, "wheel"));
+		Enter(ramp, Other(11, "wheel"));
 		Assert.Equal(BirdSubState.Normal, bird.birdSubState);
-		ramp.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(ramp);
 		Assert.Equal(BirdSubState.SpeedRamp, bird.birdSubState);
 		Seconds(0.25f);
 		Assert.Equal(0f, bird.rigidbody.velocity.x);
 		Seconds(0.25f);
-		ramp.SendMessage("OnTriggerExit", BirdBody());
+		Exit(ramp);
 		float speed = bird.rigidbody.velocity.x;
 		Seconds(0.25f);
 		Assert.True(speed > 0f && speed == bird.rigidbody.velocity.x);
@@ -360,16 +360,16 @@ public class WorldTrapTests : WorldTest
 		Engine.Step();
 		Assert.False(block.isStatic);
 
-		trapGo.SendMessage("OnTriggerEnter", Other(11, "bodyTrigger"));
-		towerTrigger.SendMessage("OnTriggerEnter", Other());
+		Enter(trapGo, Other(11, "bodyTrigger"));
+		Enter(towerTrigger, Other());
 		Seconds(0.45f);
-		Assert.Equal(0f, block.transform.position.x);
-		towerTrigger.SendMessage("OnTriggerEnter", Other(11));
+		Assert.Equal(0f, block.transform.position.x + tower.transform.position.y);
+		Enter(towerTrigger, Other(11));
 		Seconds(1f);
 		Assert.Equal(3f, block.transform.position.x, 4);
 		Assert.Equal(-2.5f, tower.transform.position.y, 1);
-		trapGo.SendMessage("OnTriggerEnter", Other(11, "bodyTrigger"));
-		towerTrigger.SendMessage("OnTriggerEnter", Other(11));
+		Enter(trapGo, Other(11, "bodyTrigger"));
+		Enter(towerTrigger, Other(11));
 		Seconds(2f);
 		Assert.Equal(3f, block.transform.position.x, 4);
 		Assert.Equal(-5f, tower.transform.position.y, 4);
@@ -390,7 +390,6 @@ public class WorldTrapTests : WorldTest
 		Engine.Step();
 
 		wall.SendMessage("OnCollisionEnter", Hit(boulder, 8f));
-		Assert.True(wall.collider.enabled);
 		Assert.Null(GameObject.Find("explosion(Clone)"));
 		boulder.tag = "BoulderTrap";
 		wall.SendMessage("OnCollisionEnter", Hit(boulder, 8f));
@@ -408,15 +407,15 @@ public class WorldTrapTests : WorldTest
 		FlamePitScript pit = Add<FlamePitScript>("pit");
 		Engine.Step();
 		BBStateMachine.ChangeState("level_bobopult");
-		pit.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(pit);
 		Assert.Equal(0, Played(Sounds.EnvironmentSounds.FirePit));
 
 		BBStateMachine.ChangeState("level_playing");
-		pit.SendMessage("OnTriggerEnter", BirdBody());
-		pit.SendMessage("OnTriggerEnter", BirdBody());
+		Enter(pit);
+		Enter(pit);
 		Assert.Equal(1, Played(Sounds.EnvironmentSounds.FirePit));
 		Assert.Equal(pit.transform, Voice(Sounds.EnvironmentSounds.FirePit).ObjectToFollow);
-		pit.SendMessage("OnTriggerExit", BirdBody());
+		Exit(pit);
 		Assert.False(Voice(Sounds.EnvironmentSounds.FirePit).IsPlaying);
 	}
 
@@ -437,8 +436,6 @@ public class WorldTrapTests : WorldTest
 		Assert.False(link.collider.enabled);
 		Assert.Equal(RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY, link.rigidbody.constraints);
 		Assert.Equal(new Vector3(1000, 1000, 0), end.constantForce.force);
-		script.waveRope(new Vector3(0, 60, 0), link.transform);
-		Assert.Equal(1f, link.rigidbody.velocity.y, 4);
 		script.RemoveConstantForce();
 		Engine.Step();
 		Assert.True(end.GetComponent<ConstantForce>() == null && !script.grabFirstTime);

@@ -147,11 +147,11 @@ public class IceMine : MonoBehaviour
         {
             Debug.LogDebug("Freezing bird from explosion", Debug.cat.Physics, gameObject);
             // Freeze scales with closeness and is written back into the component. With 2s and the
-            // bird at 2.5 of radius 10, factor 0.25 gives 1.5s. The multiplier never drops below
-            // 0.1.
+            // bird at 2.5 of radius 10, factor 0.25 gives 1.5s. The multiplier stays between 0.1
+            // and 1.
             var factor = Mathf.Clamp01(Vector3.Distance(PlayerBirdScript.Instance.transform.position, transform.position) / explosionRadius);
             //the closer the explosion, the stronger the effect
-            freezeParams.seconds = freezeParams.seconds * Mathf.Clamp(1-factor, 0.1f, freezeParams.seconds);
+            freezeParams.seconds = freezeParams.seconds * Mathf.Clamp(1-factor, 0.1f, 1f);
             PlayerBirdScript.Instance.freeze(freezeParams);
         }
     }

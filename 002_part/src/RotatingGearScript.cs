@@ -85,9 +85,8 @@ public class RotatingGearScript : MonoBehaviour {
 			}
 		}
 
-		// speed is compared against the squared angular speed, so the gear spins up until |w|^2
-		// reaches speed, e.g. speed 4 stops at about 2 rad/s.
-		if(transform.rigidbody.angularVelocity.sqrMagnitude < speed)
+		// The gear spins up until its angular speed reaches speed (squared on both sides).
+		if(transform.rigidbody.angularVelocity.sqrMagnitude < speed * speed)
 		{
 			// Torque grows every step while below speed and scales with mass, so heavier gears
 			// spin up at the same rate.
@@ -100,8 +99,7 @@ public class RotatingGearScript : MonoBehaviour {
 			
 		}else {
 			reachedMaxVelocity = true;
-			// Caps the spin at length speed, although the loop stopped on the squared value;
-			// FixedUpdate then reapplies this every step.
+			// Caps the spin at length speed; FixedUpdate then reapplies this every step.
 			maxAngular = transform.rigidbody.angularVelocity.normalized * speed;
 		}
 		

@@ -89,8 +89,7 @@ public class zeppelinHealthScript : MonoBehaviour {
         {
             GameObject debris = Instantiate(debrisObj) as GameObject;
             debris.GetComponent<ParticleSystem>().enableEmission = false;
-            // The integer upper bound is excluded, so the last spawn point is never picked.
-            debris.transform.position = debrisSpawns[UnityEngine.Random.Range(0, debrisSpawns.Count - 1)].transform.position;
+            debris.transform.position = debrisSpawns[UnityEngine.Random.Range(0, debrisSpawns.Count)].transform.position;
             debris.GetComponent<ParticleSystem>().enableEmission = true;
 
             debris.GetComponent<zeppelinDebrisScript>().doDebris(0.5f);

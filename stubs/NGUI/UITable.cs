@@ -4,44 +4,19 @@ using UnityEngine;
 
 public class UITable : MonoBehaviour
 {
-	public delegate void OnReposition();
 	public enum Direction { Down, Up }
 
 	public int columns = 0;
 	public Direction direction = Direction.Down;
 	public Vector2 padding = Vector2.zero;
-	public bool sorted = false;
-	public bool hideInactive = true;
-	public bool repositionNow = false;
-	public OnReposition onReposition;
 
 	protected void Start() { Reposition(); }
-
-	protected void Update()
-	{
-		if (!repositionNow) return;
-		repositionNow = false;
-		Reposition();
-	}
-
-	public List<Transform> GetChildList()
-	{
-		List<Transform> children = new List<Transform>();
-		Transform t = transform;
-		for (int i = 0; i < t.childCount; ++i)
-		{
-			Transform child = t.GetChild(i);
-			if (!hideInactive || child.gameObject.activeSelf) children.Add(child);
-		}
-		if (sorted) children.Sort(delegate(Transform a, Transform b) { return string.CompareOrdinal(a.name, b.name); });
-		return children;
-	}
 
 	// Columns are as wide as their widest cell and rows as high as their highest; with no
 	// column count everything goes in one row.
 	public void Reposition()
 	{
-		List<Transform> children = GetChildList();
+		List<Transform> children = UIGrid.ActiveChildren(transform);
 		int cols = columns > 0 ? columns : Mathf.Max(children.Count, 1);
 		int rows = (children.Count + cols - 1) / cols;
 		Bounds[] bounds = new Bounds[children.Count];
@@ -67,6 +42,5 @@ public class UITable : MonoBehaviour
 			}
 			y += rowHeight[r] + padding.y * 2f;
 		}
-		if (onReposition != null) onReposition();
 	}
 }
