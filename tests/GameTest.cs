@@ -26,6 +26,15 @@ public abstract class GameTest : IDisposable
 		ResetGameStatics();
 	}
 
+	// The store lists every coin pack with a price, as a store set up for the game does.
+	protected static void StoreListsEveryCoinPack()
+	{
+		foreach (string sku in BBProduct.CoinProducts)
+		{
+			OnePF.OpenIAB.TestSetSkuDetails(new OnePF.SkuDetails { Sku = sku.ToLower(), Title = sku, PriceValue = "0.99", CurrencyCode = "EUR" });
+		}
+	}
+
 	static Dictionary<FieldInfo, object> firstValues;
 
 	// Puts every static field of the game's classes back to the value it had when the first test

@@ -4,6 +4,11 @@ using static MenuParts;
 
 public class MenuIslandTests : GameTest
 {
+	public MenuIslandTests()
+	{
+		StoreListsEveryCoinPack();
+	}
+
 	static Transform Node(string name, Vector3 position)
 	{
 		GameObject go = new GameObject(name);

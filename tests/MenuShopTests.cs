@@ -5,6 +5,11 @@ using static MenuParts;
 
 public class MenuShopTests : GameTest
 {
+	public MenuShopTests()
+	{
+		StoreListsEveryCoinPack();
+	}
+
 	const string SCENE = "ShopUI (IngameGUI)";
 
 	static DynamicTextureLoader Image(GameObject parent)

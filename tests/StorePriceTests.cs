@@ -34,15 +34,15 @@ public class StorePriceTests : StoreTest
 	[Fact]
 	public void TheStoresPricesReachTheProductsAndTheDialogLabelsAreRefreshed()
 	{
+		StoreListsEveryCoinPack();
 		OpenIAB.TestSetSkuDetails(new SkuDetails { Sku = "coin_s", Title = "Pouch of Coins", PriceValue = "4.49", CurrencyCode = "EUR" });
 		ProductManager.EnsureInstanceIsReady();
 		Assert.False(ProductManager.Instance.CanBuyWithRealCurrency);
 		Engine.Step(3);
 
-		// The store lists one pack only; the others keep their built-in price.
 		Assert.True(ProductManager.Instance.CanBuyWithRealCurrency);
 		Assert.Equal("4.49 EUR", ProductManager.Instance.GetProduct("coin_S").FormattedPrice);
-		Assert.Equal(8.99f.ToString(), ProductManager.Instance.GetProduct("coin_M").FormattedPrice);
+		Assert.Equal("0.99 EUR", ProductManager.Instance.GetProduct("coin_M").FormattedPrice);
 
 		ShowFuelDialog();
 		Assert.Equal("GET 1200 FUEL (5999)", enerQ.buyButtonLabel.text);

@@ -14,6 +14,7 @@ public abstract class WorldTest : GameTest
 
 	protected WorldTest()
 	{
+		StoreListsEveryCoinPack();
 		Application.RegisterLogCallback(delegate(string condition, string stackTrace, LogType type) {
 			if (type == LogType.Exception || type == LogType.Error) errors.Add(condition);
 		});

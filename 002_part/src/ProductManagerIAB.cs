@@ -92,7 +92,6 @@ public class ProductManagerIAB:IProductManagerExternal
 			foreach (var productID in BBProduct.CoinProducts) {
 
 						var skuDetails = _inventory.GetSkuDetails (productID.ToLower ());
-						if (skuDetails == null) continue;
 						Debug.LogDebug ("Android product:" + skuDetails.Title + ":" + skuDetails.PriceValue + " " + skuDetails.CurrencyCode + "\n", Debug.cat.IAP);
 						allPrices [productID] = skuDetails.PriceValue + " " + skuDetails.CurrencyCode;
 		}
