@@ -4,10 +4,21 @@ using Xunit;
 public class StartupTests : GameTest
 {
 	[Fact]
-	public void GameStartupShowsTheEmptyPanelAndInstallsTheIngameLogger()
+	public void GameStartupShowsTheEmptyPanelLoadsTheDialogAndPurchaseScreensAndInstallsTheIngameLogger()
 	{
 		Engine.Scenes["EmptyPanel (IngameGUI)"] = delegate() {
 			new GameObject("EmptyPanel");
+		};
+		Engine.Scenes["DialogManager (IngameGUI)"] = delegate() {
+			new GameObject("DialogManager").AddComponent<DialogManagerController>();
+		};
+		Engine.Scenes["PurchaseStatusPanel (IngameGUI)"] = delegate() {
+			GameObject go = new GameObject("PurchaseStatusPanel");
+			go.SetActive(false);
+			PurchaseStatusPanelController panel = go.AddComponent<PurchaseStatusPanelController>();
+			panel.clickmask = panel.pendingWidget = panel.successWidget = panel.failedWidget = NGUITools.AddChild(go).AddComponent<UIWidget>();
+			panel.pendingField = panel.successField = panel.failedField = NGUITools.AddChild(go).AddComponent<UILabel>();
+			go.SetActive(true);
 		};
 
 		GameObject boot = new GameObject("GameStartup");
@@ -20,6 +31,8 @@ public class StartupTests : GameTest
 		Assert.True(panel.activeInHierarchy);
 		Assert.Equal(Vector3.zero, panel.transform.localPosition);
 		Assert.True(MasterGUIController.IsInstantiated());
+		Assert.NotNull(DialogManagerController.Instance);
+		Assert.NotNull(Object.FindObjectOfType(typeof(PurchaseStatusPanelController)));
 		Assert.NotNull(IngameLogger.Instance);
 		Assert.Contains(IngameLogger.Instance.GetEntries(0), e => e.logString == "after the start" && e.type == LogType.Log);
 	}

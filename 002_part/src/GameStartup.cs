@@ -10,6 +10,8 @@ public class GameStartup : MonoBehaviour
     {
         IngameLogger.MakeSureLoggerIsInstalled();
         ReplayBirdPhotoBoothController.LoadPhotoBooth();
+        DialogManagerController.EnsureInstanceIsReady();
+        PurchaseStatusPanelController.EnsureInstanceIsReady();
 
         // Game start always opens the empty panel first, with nothing run on completion.
         MasterGUIController.Instance.ShowScreen(MasterGUIController.UIScene.EmptyPanel, delegate() {
