@@ -197,7 +197,7 @@ public class StoreWalletTests : StoreTest
 	[Fact]
 	public void TheServersCatalogueMergesIntoTheBuiltInOneAndIsReadBackNextRun()
 	{
-		StoreServer.Open(StoreServer.Product("hat_wizard", 0, 500), StoreServer.Product("hat_new", 0, 3000));
+		StoreServer.Open(StoreServer.Product("hat_wizard", 0, 500), StoreServer.Product("hat_new", 0, 3000), StoreServer.Product("booster_magnet", 12, 0));
 		PlayerData.OwnUser.freeLitku = 100;
 		ProductManager wallet = ProductManager.Instance;
 		Assert.Equal(1599, wallet.GetProduct("hat_wizard").coinPrice);
@@ -211,6 +211,7 @@ public class StoreWalletTests : StoreTest
 		Assert.Equal(3000, wallet.GetProduct("hat_new").coinPrice);
 		Assert.Equal(14500, wallet.GetProduct("coin_M").coinPrice);
 		Assert.Equal(500, wallet.CheapestGoldPrice);
+		Assert.Equal(12, wallet.MostExpensiveBoosterPrice);
 
 		// The next run starts from the built-in catalogue and reads the cache over it.
 		typeof(ProductManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);

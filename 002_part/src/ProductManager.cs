@@ -85,6 +85,8 @@ public class ProductManager
 
 	private int _cheapestBoosterPrice;
 
+	private int _mostExpensiveBoosterPrice;
+
 	private int _cheapestGoldPrice;
 
 	/// <summary>
@@ -433,19 +435,22 @@ public class ProductManager
 				_cheapestGoldPrice = _products[productID].coinPrice;
 			}
 		}
-		// scan to find cheapest booster
+		// scan to find cheapest and most expensive booster
 		_cheapestBoosterPrice = Int32.MaxValue;
+		_mostExpensiveBoosterPrice = 0;
 		foreach(string productID in BBProduct.BoosterProducts)
 		{
 			if (productID.Equals("booster_nitro"))
 			{
 				// skip nitro
+				continue;
 			}
 			else if (_products[productID].litkuPrice < _cheapestBoosterPrice &&
 			         _products[productID].litkuPrice > 0)
 			{
 				_cheapestBoosterPrice = _products[productID].litkuPrice;
 			}
+			_mostExpensiveBoosterPrice = Math.Max(_mostExpensiveBoosterPrice, _products[productID].litkuPrice);
 		}
 		// Prices are requested again for the merged catalogue, so products added by the server
 		// also get store prices.
@@ -453,12 +458,12 @@ public class ProductManager
 	}
 
 	/// <summary>
-	/// Despite the name, returns the lowest positive booster litku price found in
-	/// HandleProductsLoaded. It is 0 until products have loaded.
+	/// The highest booster litku price (nitro aside) found in HandleProductsLoaded. It is 0 until
+	/// products have loaded.
 	/// </summary>
 	public int MostExpensiveBoosterPrice
 	{
-		get { return _cheapestBoosterPrice; }
+		get { return _mostExpensiveBoosterPrice; }
 	}
 
 	/// <summary>
