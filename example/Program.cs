@@ -25,7 +25,7 @@ public static class Program
 			panel = GameObject.Find("/EmptyPanel");
 		}
 
-		Console.WriteLine("-- in-game log --");
+		Console.WriteLine("-- in-game log (" + IngameLogger.Instance.NumPages + " pages; the player build compiles the game's own debug lines away) --");
 		for (int page = 0; page < IngameLogger.Instance.NumPages; page++)
 		{
 			foreach (IngameLogEntry entry in IngameLogger.Instance.GetEntries(page))
