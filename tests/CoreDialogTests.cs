@@ -36,13 +36,6 @@ public class CoreDialogTests : GameTest
 		return clip;
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	static GameObject Button(GameObject parent, string name)
 	{
 		GameObject go = Child(parent, name);

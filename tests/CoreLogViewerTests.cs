@@ -54,13 +54,6 @@ public class CoreLogViewerTests : GameTest
 		return panel;
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	static LogEntryController Row(DebugLogPanelController panel, int i)
 	{
 		return panel.table.transform.Find("Entry" + i.ToString().PadLeft(3, '0')).GetComponent<LogEntryController>();

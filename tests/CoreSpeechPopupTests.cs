@@ -60,13 +60,6 @@ public class CoreSpeechPopupTests : GameTest
 		return clip;
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	static SpeechPopupParameters Parameters(string text, SpeechPopupParameters.DisappearStyle style)
 	{
 		SpeechPopupParameters spp = new GameObject("Popup").AddComponent<SpeechPopupParameters>();

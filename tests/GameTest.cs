@@ -26,6 +26,14 @@ public abstract class GameTest : IDisposable
 		ResetGameStatics();
 	}
 
+	// A new object under parent (at the root when parent is null), as a scene holds it.
+	protected static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent.transform;
+		return go;
+	}
+
 	// The store lists every coin pack with a price, as a store set up for the game does.
 	protected static void StoreListsEveryCoinPack()
 	{

@@ -4,13 +4,6 @@ using Xunit;
 
 public class LeaderboardTests : GameTest
 {
-	static GameObject Child(GameObject aParent, string aName)
-	{
-		GameObject go = new GameObject(aName);
-		go.transform.parent = aParent.transform;
-		return go;
-	}
-
 	static UILabel Label(GameObject aParent, string aName)
 	{
 		return Child(aParent, aName).AddComponent<UILabel>();

@@ -4,13 +4,6 @@ using Xunit;
 
 public class LevelWorldTests : GameTest
 {
-	static GameObject Child(GameObject aParent, string aName)
-	{
-		GameObject go = new GameObject(aName);
-		go.transform.parent = aParent.transform;
-		return go;
-	}
-
 	static LevelTile MakeTile(GameObject aParent)
 	{
 		GameObject tile = Child(aParent, "Tile");

@@ -34,13 +34,6 @@ public class TreasureTests : GameTest
 		base.Dispose();
 	}
 
-	static GameObject Child(GameObject aParent, string aName)
-	{
-		GameObject go = new GameObject(aName);
-		if (aParent != null) go.transform.parent = aParent.transform;
-		return go;
-	}
-
 	// A prefab asset: its scripts run only in the copies that Instantiate makes.
 	static GameObject Prefab(string aName)
 	{
