@@ -95,6 +95,7 @@ public class PlayBirdTests : PlayLevelTest
 		Assert.True(bird.rigidbody.velocity.x > speed + 10f);
 		Assert.Equal(new int[] { 0 }, nitro.ToArray());
 		Assert.Equal(price - 1, ProductManager.Instance.AvailableTotalLitku);
+		Assert.Contains(Mixpanel.Sent, l => l.StartsWith("SendEvent nitro_used {"));
 		Engine.Step(70);
 		Assert.Equal(new int[] { 0, 1 }, nitro.ToArray());
 
@@ -136,6 +137,9 @@ public class PlayBirdTests : PlayLevelTest
 		Assert.Equal(BirdState.Dead, bird.birdState);
 		Assert.Equal(DeadParams.DieReason.Ice, Assert.Single(deaths).dieReason);
 		Assert.Equal(nitroBreaksTheIce ? 1 : 0, bird.nitroUsedCount);
+		// A nitro spent on the ice is consumed and reported as such.
+		Assert.Equal(nitroBreaksTheIce ? 100 - ProductManager.Instance.GetProduct("booster_nitro").litkuPrice : 100, ProductManager.Instance.AvailableTotalLitku);
+		Assert.Equal(nitroBreaksTheIce, Mixpanel.Sent.Exists(l => l.StartsWith("SendEvent nitro_used_break_icecube ")));
 		Assert.Equal("death", BBStateMachine.CurrentState);
 	}
 

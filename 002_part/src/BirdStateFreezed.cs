@@ -63,6 +63,7 @@ public class BirdStateFreezed: BirdStateBase {
 	}
 	
 	public override NitroAction usingNitro () {
+		PlayerBirdScript.Instance.useNitro();
 		BreakTheIce();
 		// Nitro is spent breaking the ice, which kills the bird, instead of giving a boost.
 		return NitroAction.JustConsumeNitro;

@@ -394,7 +394,8 @@ public class PlayerBirdScript : MonoBehaviour
 
 	/// <summary>
 	/// The current state decides what a nitro press does (see BirdStateBase.NitroAction). A used
-	/// nitro fires the nitro event with 0, and with 1 when it is over.
+	/// nitro fires the nitro event with 0, and with 1 when it is over; a state that answers
+	/// JustConsumeNitro consumes it itself (useNitro) before it acts.
 	/// </summary>
 	void processNitroRequest()
 	{
@@ -405,13 +406,18 @@ public class PlayerBirdScript : MonoBehaviour
 		nitroRequested = false;
 		if (action == BirdStateBase.NitroAction.Ignored) return;
 
-		nitroUsedCount++;
-		EnvironmentManager.FirePlayerNitroEvent(0);
 		if (action == BirdStateBase.NitroAction.NormalNitroAction) {
+			useNitro();
 			StartCoroutine(nitroBoost());
 		} else {
 			EnvironmentManager.FirePlayerNitroEvent(1);
 		}
+	}
+
+	public void useNitro()
+	{
+		nitroUsedCount++;
+		EnvironmentManager.FirePlayerNitroEvent(0);
 	}
 
 	IEnumerator nitroBoost()
