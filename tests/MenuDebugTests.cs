@@ -46,7 +46,6 @@ public class MenuDebugTests : GameTest
 
 	static GameObject OpenDebugScreen()
 	{
-		Engine.Resources["debuglevels.js"] = Data(System.Text.Encoding.ASCII.GetBytes("[\"Egypt_01\", \"Level_00_tutorial\"]"));
 		Engine.Scenes[SCENE] = BuildDebugScreen;
 		MasterGUIController.Instance.ShowDebugScreen();
 		Engine.Step();
@@ -73,8 +72,10 @@ public class MenuDebugTests : GameTest
 		Assert.Equal("Level Name: " + Application.loadedLevelName, root.GetComponent<DebugScreenController>().levelNameLabel.text);
 		Assert.Equal("Screen: 1024 * 768, 160 dpi", root.GetComponent<DebugScreenController>().informationLabel.text);
 		DebugLevelButtonController[] buttons = root.GetComponentsInChildren<DebugLevelButtonController>();
-		Assert.Equal(2, buttons.Length);
+		// The shipped list: the levels of levels.txt.
+		Assert.Equal(LevelData.Instance.AllLevels.Count, buttons.Length);
 		Assert.Equal("Egypt_01", buttons[0].transform.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("Ireland_20", buttons[buttons.Length - 1].transform.Find("Label").GetComponent<UILabel>().text);
 		Assert.NotNull(buttons[0].GetComponent<BoxCollider>());
 
 		DebugScreenController screen = root.GetComponent<DebugScreenController>();

@@ -205,6 +205,7 @@ public class MenuShopTests : GameTest
 		List<string> packs = new List<string>();
 		foreach (ShopCoinProductItemController pack in dialog.itemGrid.GetComponentsInChildren<ShopCoinProductItemController>()) {
 			packs.Add(pack.product.productID);
+			Assert.Equal(pack.product.productID, pack.spriteName);
 		}
 		Assert.Equal(new[] { "coin_S", "coin_M", "coin_L" }, packs);
 
