@@ -24,6 +24,7 @@ public class MenuShopTests : GameTest
 	{
 		GameObject item = Prefab("test/ShopItem");
 		ShopCoinProductItemController c = item.AddComponent<ShopCoinProductItemController>();
+		EventDelegate.Add(item.AddComponent<UIButton>().onClick, c.OnItemClicked);
 		c.textureLoader = Image(item);
 		c.productImage = Add<UISprite>(item, "Sprite");
 		c.amountLabel = Add<UILabel>(item, "Amount");
@@ -148,7 +149,7 @@ public class MenuShopTests : GameTest
 		Assert.True(viking.ownedButton.activeSelf);
 		Assert.True(Tile(hats, PlayerData.OwnUser.CurrentHat).inUseButton.activeSelf);
 
-		viking.OnItemClicked();
+		viking.gameObject.SendMessage("OnClick");
 
 		Assert.Equal("hat_viking", PlayerData.OwnUser.CurrentHat);
 		Assert.True(viking.inUseButton.activeSelf);
@@ -171,7 +172,7 @@ public class MenuShopTests : GameTest
 		BirdAppearanceController preview = shop.infoAreaController.appearanceController;
 		ShopCoinProductItemController crown = Tile(hats, "hat_royalcrown");
 
-		crown.OnItemClicked();
+		crown.gameObject.SendMessage("OnClick");
 		Assert.True(hats.confirmPanel.gameObject.activeSelf);
 		Assert.Equal(0.2f, hats.scrollPanel.alpha);
 		Assert.Equal("hat_royalcrown", preview.GetGearOptions(BirdGearPart.Hat).currentGearName);
@@ -182,7 +183,7 @@ public class MenuShopTests : GameTest
 		Assert.Equal(1f, hats.scrollPanel.alpha);
 		Assert.Equal(PlayerData.OwnUser.CurrentHat, preview.GetGearOptions(BirdGearPart.Hat).currentGearName);
 
-		crown.OnItemClicked();
+		crown.gameObject.SendMessage("OnClick");
 		hats.OnConfirmSuccess();
 		Assert.Equal("401", shop.infoAreaController.coinLabel.text);
 		Assert.True(PlayerData.OwnUser.HasProduct("hat_royalcrown"));
@@ -198,7 +199,7 @@ public class MenuShopTests : GameTest
 		ShopProductAccessoryBrowserController hats = Browser(shop, ShopTabController.Tab.Hats);
 		ShopInsufficientGoldController dialog = shop.insufficientGoldController;
 
-		Tile(hats, "hat_viking").OnItemClicked();
+		Tile(hats, "hat_viking").gameObject.SendMessage("OnClick");
 
 		Assert.True(dialog.gameObject.activeSelf);
 		Assert.Equal(0f, hats.scrollPanel.alpha);
@@ -209,7 +210,7 @@ public class MenuShopTests : GameTest
 		}
 		Assert.Equal(new[] { "coin_S", "coin_M", "coin_L" }, packs);
 
-		dialog.itemGrid.GetComponentInChildren<ShopCoinProductItemController>().OnItemClicked();
+		dialog.itemGrid.GetComponentInChildren<ShopCoinProductItemController>().gameObject.SendMessage("OnClick");
 		Engine.Step(2);
 
 		Assert.False(dialog.gameObject.activeSelf);

@@ -77,6 +77,7 @@ class StoreShop
 		GameObject tile = new GameObject("PackTile");
 		Engine.Resources["Shop/PackTile"] = tile;
 		ShopCoinProductItemController cpic = tile.AddComponent<ShopCoinProductItemController>();
+		EventDelegate.Add(tile.AddComponent<UIButton>().onClick, cpic.OnItemClicked);
 		cpic.productImage = Widget<UISprite>("Sprite", tile.transform);
 		cpic.amountLabel = Widget<UILabel>("Amount", tile.transform);
 		cpic.buyLabel = Widget<UILabel>("Price", tile.transform);
@@ -172,7 +173,7 @@ public class StoreGearPurchaseTests : StoreTest
 		Assert.Equal(ProductManager.Instance.GetProduct("coin_M").FormattedPrice, packs[0].buyLabel.text);
 
 		// A pack is bought with money: the store answers unpaid, so the dialog hears false.
-		packs[0].OnItemClicked();
+		packs[0].gameObject.SendMessage("OnClick");
 		Engine.Step(2);
 		Assert.Equal(new List<bool> { false }, results);
 		Assert.Equal(1000, ProductManager.Instance.AvailableTotalCoins);

@@ -1,6 +1,7 @@
 // Stand-in for NGUI: a callback kept in a list (Add/Set/Remove) and run with Execute; one-shot ones run once.
 using System.Collections.Generic;
 
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();

@@ -84,7 +84,7 @@ namespace UnityEngine
 				&& (t.Namespace == null || !t.Namespace.StartsWith("System"));
 		}
 
-		// A reference into the copied tree points at the copy; containers and plain data are copied.
+		// A reference into the copied tree points at the copy (a delegate's target too); containers and plain data are copied.
 		static object Copy(object value, Dictionary<object, object> map)
 		{
 			if (value == null || value is string || value.GetType().IsValueType) return value;
@@ -106,6 +106,8 @@ namespace UnityEngine
 				foreach (object item in (IList)value) list.Add(Copy(item, map));
 				return list;
 			}
+			Delegate d = value as Delegate;
+			if (d != null && d.Target != null && map.TryGetValue(d.Target, out done)) return Delegate.CreateDelegate(t, done, d.Method);
 			if (!Plain(t)) return value;
 			object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
 			map[value] = copy;
