@@ -55,6 +55,7 @@ public class MenuShopTests : GameTest
 		ShopAccessoryConfirmationController confirm = b.confirmPanel.gameObject.AddComponent<ShopAccessoryConfirmationController>();
 		confirm.textureLoader = Image(confirm.gameObject);
 		confirm.buyButton = Child(confirm.gameObject, "Buy");
+		EventDelegate.Add(confirm.buyButton.AddComponent<UIButton>().onClick, b.OnConfirmSuccess);
 		confirm.moreLitkuButton = Child(confirm.gameObject, "MoreCoins");
 		confirm.litkuAmountLabel = Add<UILabel>(confirm.gameObject, "Amount");
 		b.confirmationController = confirm;
@@ -184,7 +185,7 @@ public class MenuShopTests : GameTest
 		Assert.Equal(PlayerData.OwnUser.CurrentHat, preview.GetGearOptions(BirdGearPart.Hat).currentGearName);
 
 		crown.gameObject.SendMessage("OnClick");
-		hats.OnConfirmSuccess();
+		hats.confirmationController.buyButton.SendMessage("OnClick");
 		Assert.Equal("401", shop.infoAreaController.coinLabel.text);
 		Assert.True(PlayerData.OwnUser.HasProduct("hat_royalcrown"));
 		Assert.Equal("hat_royalcrown", PlayerData.OwnUser.CurrentHat);
