@@ -246,8 +246,8 @@ public class MenuLevelMapTests : GameTest
 	}
 
 	// The old world map's level selection: StartGUI/Camera/Anchor with the world map, the dimmer
-	// and the level selection window of bag pages.
-	static LevelSelection BuildLevelSelection()
+	// and the level selection window of bag pages, slid in on the given world.
+	static LevelSelection BuildLevelSelection(int world = 1)
 	{
 		TilePrefab();
 		GameObject clipPoint = Prefab("test/BagPanelClipPoint");
@@ -287,7 +287,7 @@ public class MenuLevelMapTests : GameTest
 		anchor.AddComponent<MasterLevelSelectionView>();
 		go.SetActive(true);
 		Engine.Step();
-		selection.SlideIn(WorldData.Instance.GetWorld(1), true);
+		selection.SlideIn(WorldData.Instance.GetWorld(world), true);
 		Engine.Step();
 		return selection;
 	}
@@ -325,6 +325,30 @@ public class MenuLevelMapTests : GameTest
 
 		Assert.True(played);
 		Assert.Equal("Egypt_01", Application.loadedLevelName);
+	}
+
+	static void AssertGlintOnPage(LevelSelection selection, int page, string bag)
+	{
+		Transform panel = selection.transform.Find("Container/BagPanel");
+		Assert.Equal("BagPanelClipPoint " + page, panel.GetComponent<UICenterOnChild>().centeredObject.name);
+		Assert.True(panel.Find("BagPanelClipPoint " + page + "/Grid/" + bag + "/Glow").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheSecondWorldOfTheOwnUserAloneGlintsItsLevelWithoutStarsOnThatLevelsPage()
+	{
+		PlayerData.Instance.DebugUnlockUntil(40);
+		for (int i = 21; i <= 34; i++) {
+			PlayerData.Instance.SetRecordScore(RecordScore.Create(PlayerData.OwnUser, LevelData.Instance.GetLevelByIndex(i), 1, 40f, 1000, new bool[] { true, true, true }, new string[0]));
+		}
+		AssertGlintOnPage(BuildLevelSelection(2), 1, "Bag 0035");
+	}
+
+	[Fact]
+	public void ComingBackFromALevelOnTheSecondPageOfAWorldOpensThatPage()
+	{
+		LevelData.Instance.LevelSelectionLoadedFromIndex = 33;
+		AssertGlintOnPage(BuildLevelSelection(2), 1, "Bag 0033");
 	}
 
 	[Fact]

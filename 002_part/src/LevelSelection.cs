@@ -237,9 +237,8 @@ public class LevelSelection : MonoBehaviour {
         if (LevelData.Instance.LevelSelectionLoadedFromIndex > 0) {
 			if (_glintBag == null || PlayerData.Instance.GetStarCount(_glintBag.Level.ID) > 0) {
 				_glintBag = levelTiles[LevelData.Instance.LevelSelectionLoadedFromIndex];
-				// This page uses the absolute level index, while the frontier rule above uses the
-				// index within the world.
-				_currentPage = (int)Mathf.FloorToInt(((float)LevelData.Instance.LevelSelectionLoadedFromIndex / (float)LEVELS_PER_VIEW));
+				// The page counts by the index within the world, as the frontier rule above does.
+				_currentPage = (int)Mathf.FloorToInt(((float)(LevelData.Instance.LevelSelectionLoadedFromIndex - firstIndex) / (float)LEVELS_PER_VIEW));
 				Debug.Log("Glinting set on "+LevelData.Instance.LevelSelectionLoadedFromIndex+" because we came from it");
 			}
 		}
@@ -249,20 +248,19 @@ public class LevelSelection : MonoBehaviour {
 		if (_glintBag == null && UserInfoCache.Instance.Count == 1) {
 			int leastStars = 3;
 			int leastIndex = -1;
-			// Levels are looked up by i + 1, so this loop reads from level 1, not from the world's
-			// first level.
+			// The loop reads the shown world's own levels; leastIndex is the index within the world.
 			for (int i=0; i<count; i++) {
-				Debug.Log("i:"+i+", name:"+LevelData.Instance.GetLevelByIndex(i+1).SceneName+", stars:"+PlayerData.Instance.GetStarCount(LevelData.Instance.GetLevelByIndex(i+1).ID)+", least so far:"+leastStars);
-				if (PlayerData.Instance.GetStarCount(LevelData.Instance.GetLevelByIndex(i+1).ID) < leastStars) {
+				Debug.Log("i:"+i+", name:"+levels[i].SceneName+", stars:"+PlayerData.Instance.GetStarCount(levels[i].ID)+", least so far:"+leastStars);
+				if (PlayerData.Instance.GetStarCount(levels[i].ID) < leastStars) {
 					Debug.Log("New minimum for index "+i);
-					leastStars = PlayerData.Instance.GetStarCount(LevelData.Instance.GetLevelByIndex(i+1).ID);
+					leastStars = PlayerData.Instance.GetStarCount(levels[i].ID);
 					leastIndex = i;
 				}
 			}
 			
 			if (leastIndex > -1) {
-				_glintBag = levelTiles[leastIndex+1];
-				_currentPage = (int)Mathf.FloorToInt(((float)(leastIndex+1) / (float)LEVELS_PER_VIEW));
+				_glintBag = levelTiles[firstIndex+leastIndex];
+				_currentPage = (int)Mathf.FloorToInt(((float)leastIndex / (float)LEVELS_PER_VIEW));
 				Debug.Log("Glinting set on "+leastIndex+" because user has least stars on it.");
 			}
 		}
@@ -486,7 +484,7 @@ public class LevelSelection : MonoBehaviour {
 		if (_glintBag == null && worstIndex > -1) {
 			_glintBag = levelTiles[worstIndex];
 			Debug.Log("Glinting set on "+worstIndex+" because user has worst position on it");
-			_currentPage = (int)Mathf.FloorToInt(((float)(worstIndex) / (float)LEVELS_PER_VIEW));
+			_currentPage = (int)Mathf.FloorToInt(((float)(worstIndex - currentWorld.FirstLevelIndex) / (float)LEVELS_PER_VIEW));
 			
 			float oldSpringStrength = uiCenterOnChildScript.springStrength;
         	uiCenterOnChildScript.springStrength = 1000;
