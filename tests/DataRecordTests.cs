@@ -58,20 +58,26 @@ public class DataRecordTests : GameTest
 	}
 
 	[Fact]
-	public void LevelAndGateRecordsReadBackTheirJson()
+	public void AFriendsLevelAndGateRecordsReadBackTheirJsonWithTheirOwner()
 	{
+		// The friend is one of the users that the last run saved.
+		PlayerPrefs.SetString("playerdata", "{\"users\":[{\"objectId\":\"ann\",\"name\":\"Ann\"}]}");
+		Assert.NotNull(PlayerData.OwnUser);
+		UserInfo ann = UserInfoCache.Instance.GetUserInfo("ann");
 		PlayerLevelData level = new PlayerLevelData(LevelID);
 		level.locked = true;
 		level.world = "Egypt";
 		level.stars = new List<bool> { false, true, true };
+		level.userInfo = ann;
 		PlayerGateData gate = new PlayerGateData("gate_2");
+		gate.userInfo = ann;
 
 		PlayerLevelData levelBack = new PlayerLevelData(new TJSON(level.getData().ToString()));
 		PlayerGateData gateBack = new PlayerGateData(new TJSON(gate.getData().ToString()));
 
-		Assert.Equal(new object[] { LevelID, true, "Egypt", PlayerData.OwnUser }, new object[] { levelBack.levelId, levelBack.locked, levelBack.world, levelBack.userInfo });
+		Assert.Equal(new object[] { LevelID, true, "Egypt", ann }, new object[] { levelBack.levelId, levelBack.locked, levelBack.world, levelBack.userInfo });
 		Assert.Equal(level.stars, levelBack.stars);
-		Assert.Equal(new object[] { "gate_2", true, "Locked", false, null }, new object[] { gateBack.gateID, gateBack.locked, gateBack.unlockMethod, gateBack.hasSeenUnlock, gateBack.unlockTimerActivated });
+		Assert.Equal(new object[] { "gate_2", true, "Locked", false, null, ann }, new object[] { gateBack.gateID, gateBack.locked, gateBack.unlockMethod, gateBack.hasSeenUnlock, gateBack.unlockTimerActivated, gateBack.userInfo });
 	}
 
 	[Fact]

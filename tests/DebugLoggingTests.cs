@@ -8,7 +8,6 @@ public class DebugLoggingTests : GameTest
 	{
 		QUAVIRA.debug.debuggerActive = false;
 		QUAVIRA.debug.debugLevel = 9;
-		QUAVIRA.debug.debugFlags = int.MaxValue;
 		QUAVIRA.debug.importantGO = "";
 	}
 
@@ -16,7 +15,6 @@ public class DebugLoggingTests : GameTest
 	{
 		QUAVIRA.debug.debuggerActive = false;
 		QUAVIRA.debug.debugLevel = 9;
-		QUAVIRA.debug.debugFlags = int.MaxValue;
 		QUAVIRA.debug.importantGO = "";
 		base.Dispose();
 	}
@@ -34,7 +32,7 @@ public class DebugLoggingTests : GameTest
 	{
 		QUAVIRA.debug.debuggerActive = true;
 		QUAVIRA.debug.debugLevel = 5;
-		QUAVIRA.debug.debugFlags = int.MaxValue & ~(1 << (int)QUAVIRA.debug.cat.CAMERA);
+		QUAVIRA.debug.debugFlags = ~(1L << (int)QUAVIRA.debug.cat.CAMERA);
 
 		LORNEREX.Debug.LogDebug("too detailed", LORNEREX.Debug.cat.GAME);
 		LORNEREX.Debug.LogTrace("too detailed", LORNEREX.Debug.cat.GAME);
@@ -66,6 +64,22 @@ public class DebugLoggingTests : GameTest
 
 		Assert.Equal("000.000\t <color=#52CC29>[CAMERA] \t-{5} </color>headtail<i>\t\t\t[ Level]</i>\n", logged[0]);
 		Assert.StartsWith("000.000\t <color=#FF0000>[CAMERA] ", logged[1]);
+	}
+
+	[Fact]
+	public void EveryCategoryIsOnByDefaultAndHasAFlagOfItsOwn()
+	{
+		QUAVIRA.debug.debuggerActive = true;
+		LORNEREX.Debug.LogInfo("backend", LORNEREX.Debug.cat.Backend);
+		LORNEREX.Debug.LogInfo("env", LORNEREX.Debug.cat.ENV);
+		QUAVIRA.debug.debugFlags = ~(1L << (int)QUAVIRA.debug.cat.ENV);
+		LORNEREX.Debug.LogInfo("env off", LORNEREX.Debug.cat.ENV);
+		LORNEREX.Debug.LogInfo("state", LORNEREX.Debug.cat.ENV - 32);
+
+		Assert.Equal(3, logged.Count);
+		Assert.Contains("[Backend] ", logged[0]);
+		Assert.Contains("[ENV] ", logged[1]);
+		Assert.Contains("[STATE] ", logged[2]);
 	}
 
 	[Fact]

@@ -35,5 +35,19 @@ public class StartupTests : GameTest
 		Assert.NotNull(Object.FindObjectOfType(typeof(PurchaseStatusPanelController)));
 		Assert.NotNull(IngameLogger.Instance);
 		Assert.Contains(IngameLogger.Instance.GetEntries(0), e => e.logString == "after the start" && e.type == LogType.Log);
+		Assert.True(Sounds.Toggled);
+		Assert.False(MasterAudio.MixerMuted);
+	}
+
+	[Fact]
+	public void AStartAppliesTheSoundChoiceThatTheLastRunSavedOff()
+	{
+		PlayerPrefs.SetInt(BBConfig.SOUND, 0);
+
+		new GameObject("GameStartup").AddComponent<GameStartup>();
+
+		Assert.False(Sounds.Toggled);
+		Assert.True(MasterAudio.MixerMuted);
+		Assert.Equal(0f, MasterAudio.MasterVolumeLevel);
 	}
 }

@@ -145,9 +145,8 @@ public class PlayerGateData : ParseObject
 	{
 		TJSON tJSON = new TJSON();
 
-		// Always writes the current player's id, not this record's userInfo, so exporting another
-		// user's gate relabels it as ours.
-		tJSON.Add(USER_INFO_KEY, PlayerData.OwnUser.ObjectId);
+		// Writes this record's own userInfo id, so another user's gate keeps its owner.
+		tJSON.Add(USER_INFO_KEY, userInfo.ObjectId);
 		tJSON.Add(GATE_ID_KEY, gateID);
 		tJSON.Add(LOCKED_KEY, locked);
 

@@ -104,7 +104,7 @@ public class PlayerLevelData : ParseObject
 	{
 		TJSON tJSON = new TJSON();
 		
-		tJSON.Add(USER_INFO_KEY, PlayerData.OwnUser.ObjectId);
+		tJSON.Add(USER_INFO_KEY, userInfo.ObjectId);
 		tJSON.Add(LOCKED_KEY, locked);
 		tJSON.Add(LEVEL_ID_KEY, levelId);
 		tJSON.Add(WORLD_KEY, world);

@@ -14,9 +14,9 @@ public static class debug
 	public static int debugLevel = 9;
 	public static string importantGO = "";
 	/// <summary>
-	/// Bit n enables category n; int.MaxValue sets bits 0 to 30, so every category is on.
+	/// Bit n enables category n; a long holds a bit for each category, and all are set by default.
 	/// </summary>
-	public static int debugFlags = int.MaxValue;
+	public static long debugFlags = ~0L;
 
 	public enum cat {
 		LOG,
@@ -137,7 +137,7 @@ public static class debug
 			if(lvl > debugLevel)
 				return;
 			// Type 2 gives flag 4, so CAMERA shows only while bit 2 of debugFlags is set.
-			int flag = (1 << type);		// skip categories whose flag is not set
+			long flag = (1L << type);		// skip categories whose flag is not set
 			if ((debugFlags & flag) == 0)
 				return;
 	
