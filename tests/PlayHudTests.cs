@@ -121,6 +121,66 @@ public class PlayHudTests : PlayLevelTest
 		Assert.False(hud.pauseContinuePanel.activeSelf);
 	}
 
+	PausedPanelController paused;
+
+	/// <summary>
+	/// A launched level paused through the HUD's pause, which shows the paused panel's scene: the
+	/// panel with PausedPanelController and its buttons.
+	/// </summary>
+	void PauseThroughTheHud()
+	{
+		LaunchWithHud();
+		Engine.Scenes["PausedPanel (IngameGUI)"] = delegate() {
+			GameObject panel = Child(Child(Child(new GameObject("PausedPanel"), "Camera"), "Anchor"), "PausedPanel");
+			paused = panel.AddComponent<PausedPanelController>();
+			paused.buttonContinue = Add<UIButton>(panel, "Continue");
+			paused.buttonRestart = Add<UIButton>(panel, "Restart");
+			paused.buttonLevelSelection = Add<UIButton>(panel, "LevelSelection");
+		};
+		hud.RequestFullPauseFromInsideLevel();
+		Engine.Step(3);
+		Assert.True(paused.gameObject.activeInHierarchy);
+		Assert.Equal(0f, Time.timeScale);
+	}
+
+	[Fact]
+	public void ContinueOnThePausedScreenCountsDownAndPlayGoesOn()
+	{
+		PauseThroughTheHud();
+		float elapsed = tent.TimeElapsed;
+		paused.buttonContinue.gameObject.SendMessage("OnClick");
+		Engine.Step(2);
+		Assert.False(paused.gameObject.activeInHierarchy);
+		Assert.True(hud.pauseContinuePanel.activeInHierarchy);
+		Engine.Step(160);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(tent.TimeElapsed > elapsed);
+	}
+
+	[Fact]
+	public void RestartOnThePausedScreenReloadsTheLevel()
+	{
+		PauseThroughTheHud();
+		PlayerBirdScript firstBird = bird;
+		paused.buttonRestart.gameObject.SendMessage("OnClick");
+		Assert.Contains(Mixpanel.Sent, l => l.StartsWith("SendEvent Level restarted") && l.Contains("\"from\":\"Pause\""));
+		Engine.Step(60);
+		Assert.NotSame(firstBird, PlayerBirdScript.Instance);
+		Assert.Equal(level.SceneName, Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TheLevelMapOnThePausedScreenLeavesTheLevel()
+	{
+		Engine.Scenes["LevelMap"] = delegate() { new GameObject("LevelMapRoot"); };
+		Engine.Scenes["EmptyPanel (IngameGUI)"] = delegate() { new GameObject("EmptyPanel"); };
+		PauseThroughTheHud();
+		paused.buttonLevelSelection.gameObject.SendMessage("OnClick");
+		Engine.Step(60);
+		Assert.Equal("LevelMap", Application.loadedLevelName);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
 	[Fact]
 	public void DeathHidesTheControlsRefusesPauseAndReloadsTheLevel()
 	{
