@@ -75,6 +75,19 @@ public class PlayLevelClearedTests : PlayLevelTest
 	}
 
 	[Fact]
+	public void AJumpFromNoStarToThreeSendsEachStarsOwnCounts()
+	{
+		// Deaths per star that earlier runs saved.
+		PlayerPrefs.SetString("player_analytics", "{\"star_1\":{\"litku\":0,\"deaths\":1,\"restarts\":0},\"star_2\":{\"litku\":0,\"deaths\":2,\"restarts\":0},\"star_3\":{\"litku\":0,\"deaths\":2,\"restarts\":0}}");
+		Clear(1, 50f);
+		string sent = Mixpanel.Sent.Find(l => l.StartsWith("SendEvent Level cleared "));
+		Assert.Contains("\"deaths_before_1_star\":1,", sent);
+		Assert.Contains("\"tries_before_1_star\":1,", sent);
+		Assert.Contains("\"deaths_before_2_stars\":2,", sent);
+		Assert.Contains("\"deaths_before_3_stars\":2,", sent);
+	}
+
+	[Fact]
 	public void ARunBelowTheStoredRecordIsNotSavedNorSubmitted()
 	{
 		Clear(1, 50f, 45000);

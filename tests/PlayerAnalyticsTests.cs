@@ -24,6 +24,9 @@ public class PlayerAnalyticsTests : GameTest
 		bird.AddComponent<BirdStateDead>();
 		DeadParams deadParams = ScriptableObject.CreateInstance<DeadParams>();
 		deadParams.dieReason = DeadParams.DieReason.Spikes;
+		// A nitro of 10 litku: counted in the totals, not shared among the boosters.
+		birdScript.nitroUsedCount = 1;
+		EnvironmentManager.FirePlayerNitroEvent(0);
 
 		birdScript.ChangeBirdState(BirdState.Dead, deadParams);
 
@@ -34,7 +37,7 @@ public class PlayerAnalyticsTests : GameTest
 		Assert.Contains("\"helium_free\":3,", litku);
 		Assert.Contains("\"magnet_total\":3,", litku);
 		Assert.Contains("\"springs_free\":0,", litku);
-		Assert.Contains("\"litku_total_free\":7,", litku);
+		Assert.Contains("\"litku_total_free\":17,", litku);
 		Assert.Contains("Design Bird died", GA.Sent);
 		Assert.Contains("Design Litku used in level", GA.Sent);
 		Assert.Contains("Design Level:Death:Spikes (3.0, 1.0, 0.0)", GA.Sent);

@@ -107,6 +107,25 @@ public class StoreCoinPurchaseTests : StoreTest
 	}
 
 	[Fact]
+	public void APackPaidInAnEarlierRunAndLeftUnconsumedIsCreditedAtTheStart()
+	{
+		OpenIAB.TestAnswerPaid(true);
+		StoreListsEveryCoinPack();
+		// Paid in a run that ended before the store's consume: the store still holds it.
+		OpenIAB.purchaseProduct("coin_m");
+		Engine.Step();
+		StoreServer.AnswerCoinSyncs(0, 14500);
+		Listen();
+
+		ProductManager.EnsureInstanceIsReady();
+		Engine.Step(3);
+
+		Assert.Equal(new List<string> { "True coin_M " }, results);
+		Assert.Equal(new int[] { 0, 0, 14500 }, StoreServer.Sent(StoreServer.coinSyncs[0]));
+		Assert.Equal(14500, ProductManager.Instance.AvailableBoughtCoins);
+	}
+
+	[Fact]
 	public void GearBoughtWithCoinsShowsPendingForHalfASecondThenTheResult()
 	{
 		panel = Panel();

@@ -154,6 +154,20 @@ public class StoreGearPurchaseTests : StoreTest
 	}
 
 	[Fact]
+	public void TheLargeBobopultPaidWithBoughtCoinsIsSentAsPaidGold()
+	{
+		PlayerData.OwnUser.boughtCoins = 12999;
+		ShopDataController data = new GameObject("ShopData").AddComponent<ShopDataController>();
+		List<bool> results = new List<bool>();
+
+		data.PurchaseProduct(ProductManager.Instance.GetProduct("bobopult_large"), results.Add);
+
+		Assert.Equal(new List<bool> { true }, results);
+		Assert.Contains("Design Gold Consumption:Paid Gold:Pults:Large 12999", GA.Sent);
+		Assert.Contains(GA.Sent, l => l.StartsWith("Design Gold Consumption In Euros:Paid Gold:Pults:Large "));
+	}
+
+	[Fact]
 	public void TooFewCoinsOffersTheFirstThreePacksThatCoverTheShortfall()
 	{
 		PlayerData.OwnUser.freeCoins = 1000;

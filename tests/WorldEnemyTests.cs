@@ -148,6 +148,7 @@ public class WorldEnemyTests : WorldTest
 
 		ball.OnTriggerEnter(bird.collider);
 		Assert.Equal(1, Played(Sounds.PenguinSounds.RapidShooterImpactPlayer));
+		Assert.Contains("Design Level:Hit:Snowball (15.0, 1.5, 0.0)", GA.Sent);
 		Assert.InRange(bird.rigidbody.velocity.magnitude, 40f, 45f);
 		Assert.Equal(15f, bird.rigidbody.drag);
 		Seconds(0.4f);

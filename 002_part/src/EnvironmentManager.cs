@@ -178,10 +178,10 @@ public class EnvironmentManager {
 	{
 		if( PlayerHitBySnowballEvent != null ) {
 			PlayerHitBySnowballEvent();
-			// The analytics event is sent only when at least one handler is subscribed. It reads
-			// PlayerBirdScript.Instance, so a player instance must exist at that point.
-			Analytics.SendGADesignEvent(string.Format("Level:Hit:{0}", "Snowball"), 0, PlayerBirdScript.Instance.transform.position, false);
 		}
+		// The analytics event reads PlayerBirdScript.Instance, so a player instance must exist at
+		// that point.
+		Analytics.SendGADesignEvent(string.Format("Level:Hit:{0}", "Snowball"), 0, PlayerBirdScript.Instance.transform.position, false);
 	}
 
 	public static event GemStartedFollowingPlayer GemStartedFollowingPlayerEvent;

@@ -241,28 +241,27 @@ public class LevelClearedGUIScript : MonoBehaviour {
 		int oldStarCount = tempPlayerScore != null ? tempPlayerScore.getStarCount() : 0;
 		int starCountEarned = playerScore.getStarCount();
 		
-		// Each milestone is sent only the first time it is reached. The counts are asked for with
-		// the stars earned now, so jumping from 0 to 3 sends all three groups with the same
-		// values.
+		// Each milestone is sent only the first time it is reached, each group with its own tier's
+		// counts.
 		if (oldStarCount == 0 && starCountEarned >= 1) {
-			analyticsObject.AddProperty("deaths_before_1_star", PlayerData.Instance.PlayerAnalyticsData.GetDeathsBeforeStar(starCountEarned));
-			analyticsObject.AddProperty("restarts_before_1_star", PlayerData.Instance.PlayerAnalyticsData.GetRestartsBeforeStar(starCountEarned));
-			analyticsObject.AddProperty("tries_before_1_star", PlayerData.Instance.PlayerAnalyticsData.GetTriesBeforeStar(starCountEarned));
-			analyticsObject.AddProperty("litku_before_1_star", PlayerData.Instance.PlayerAnalyticsData.GetLitkuBeforeStar(starCountEarned));
+			analyticsObject.AddProperty("deaths_before_1_star", PlayerData.Instance.PlayerAnalyticsData.GetDeathsBeforeStar(1));
+			analyticsObject.AddProperty("restarts_before_1_star", PlayerData.Instance.PlayerAnalyticsData.GetRestartsBeforeStar(1));
+			analyticsObject.AddProperty("tries_before_1_star", PlayerData.Instance.PlayerAnalyticsData.GetTriesBeforeStar(1));
+			analyticsObject.AddProperty("litku_before_1_star", PlayerData.Instance.PlayerAnalyticsData.GetLitkuBeforeStar(1));
 		}
 		
 		if (oldStarCount < 2 && starCountEarned >= 2) {
-			analyticsObject.AddProperty("deaths_before_2_stars", PlayerData.Instance.PlayerAnalyticsData.GetDeathsBeforeStar(starCountEarned));
-			analyticsObject.AddProperty("restarts_before_2_stars", PlayerData.Instance.PlayerAnalyticsData.GetRestartsBeforeStar(starCountEarned));
-			analyticsObject.AddProperty("tries_before_2_stars", PlayerData.Instance.PlayerAnalyticsData.GetTriesBeforeStar(starCountEarned));
-			analyticsObject.AddProperty("litku_before_2_stars", PlayerData.Instance.PlayerAnalyticsData.GetLitkuBeforeStar(starCountEarned));
+			analyticsObject.AddProperty("deaths_before_2_stars", PlayerData.Instance.PlayerAnalyticsData.GetDeathsBeforeStar(2));
+			analyticsObject.AddProperty("restarts_before_2_stars", PlayerData.Instance.PlayerAnalyticsData.GetRestartsBeforeStar(2));
+			analyticsObject.AddProperty("tries_before_2_stars", PlayerData.Instance.PlayerAnalyticsData.GetTriesBeforeStar(2));
+			analyticsObject.AddProperty("litku_before_2_stars", PlayerData.Instance.PlayerAnalyticsData.GetLitkuBeforeStar(2));
 		}
 		
 		if (oldStarCount < 3 && starCountEarned == 3) {
-			analyticsObject.AddProperty("deaths_before_3_stars", PlayerData.Instance.PlayerAnalyticsData.GetDeathsBeforeStar(starCountEarned));
-			analyticsObject.AddProperty("restarts_before_3_stars", PlayerData.Instance.PlayerAnalyticsData.GetRestartsBeforeStar(starCountEarned));
-			analyticsObject.AddProperty("tries_before_3_stars", PlayerData.Instance.PlayerAnalyticsData.GetTriesBeforeStar(starCountEarned));
-			analyticsObject.AddProperty("litku_before_3_stars", PlayerData.Instance.PlayerAnalyticsData.GetLitkuBeforeStar(starCountEarned));
+			analyticsObject.AddProperty("deaths_before_3_stars", PlayerData.Instance.PlayerAnalyticsData.GetDeathsBeforeStar(3));
+			analyticsObject.AddProperty("restarts_before_3_stars", PlayerData.Instance.PlayerAnalyticsData.GetRestartsBeforeStar(3));
+			analyticsObject.AddProperty("tries_before_3_stars", PlayerData.Instance.PlayerAnalyticsData.GetTriesBeforeStar(3));
+			analyticsObject.AddProperty("litku_before_3_stars", PlayerData.Instance.PlayerAnalyticsData.GetLitkuBeforeStar(3));
 		}
 				
 		Analytics.SendEventAll(analyticsObject);

@@ -150,8 +150,8 @@ public class PlayerAnalyticsData {
 
     #region Analytics
     public void SendLitkuUsedInLevelAnalytics() {
-        int litkuFreeAmount = ProductManager.Instance.FreeLitkuConsumedDuringLevel;
-        int litkuBoughtAmount = ProductManager.Instance.BoughtLitkuConsumedDuringLevel;
+        int litkuFreeAmount = ProductManager.Instance.FreeLitkuConsumedDuringLevel - ProductManager.Instance.FreeNitroConsumedDuringLevel;
+        int litkuBoughtAmount = ProductManager.Instance.BoughtLitkuConsumedDuringLevel - ProductManager.Instance.BoughtNitroConsumedDuringLevel;
         int litkuConsumedAmount = litkuFreeAmount + litkuBoughtAmount;
 
         List<string> selectedLicences = PlayerData.Instance.GetSelectedBoosters();

@@ -1261,9 +1261,9 @@ public class ProductManager
 				
 				if (consumeAmounts.Paid > 0)
 				{
-					Analytics.SendGADesignEvent(string.Format("Gold Consumption:Free Gold:Pults:Large", aProduct.productID),consumeAmounts.Paid);
+					Analytics.SendGADesignEvent(string.Format("Gold Consumption:Paid Gold:Pults:Large", aProduct.productID),consumeAmounts.Paid);
 					Analytics.SendGADesignEvent(string.Format("Gold Consumption:Total Gold:Pults:Large:Paid", aProduct.productID),consumeAmounts.Paid);
-					Analytics.SendGADesignEvent(string.Format("Gold Consumption In Euros:Free Gold:Pults:Large", aProduct.productID),consumeAmounts.Paid * 0.00259f);
+					Analytics.SendGADesignEvent(string.Format("Gold Consumption In Euros:Paid Gold:Pults:Large", aProduct.productID),consumeAmounts.Paid * 0.00259f);
 					Analytics.SendGADesignEvent(string.Format("Gold Consumption In Euros:Total Gold:Pults:Large:Paid", aProduct.productID),consumeAmounts.Paid * 0.00259f);
 				}
 			}

@@ -122,7 +122,7 @@ public class ProductManagerIAB:IProductManagerExternal
 
 	void consumePurchaseSucceededEvent(Purchase purchase) {
 		Debug.LogDebug("consumePurchaseSucceededEvent: " + purchase,Debug.cat.IAP);
-		ProductManager.Instance.HandleRealMoneyPurchaseSuccess (_lastProduct.productID); 
+		ProductManager.Instance.HandleRealMoneyPurchaseSuccess (ProductManager.Instance.GetProductIgnoreCase(purchase.Sku).productID); 
 	}
 
 	void consumePurchaseFailedEvent(string error) {
