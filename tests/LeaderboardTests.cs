@@ -31,7 +31,7 @@ public class LeaderboardTests : GameTest
 	}
 
 	[Fact]
-	public void RankingTop3ShowsTheFirstWorldsBestThreeByXpWhenScoresArrive()
+	public void RankingTop3ShowsTheFirstWorldsBestThreeByXpWhenScoresArriveAndHidesWhenFewerRemain()
 	{
 		GameObject podium = new GameObject("Top3");
 		Animation animation = podium.AddComponent<Animation>();
@@ -83,6 +83,13 @@ public class LeaderboardTests : GameTest
 		Engine.Step(40);
 		Assert.False(podium.activeSelf);
 		Assert.False(positions[1].GetComponent<WobbleByTime>().enabled);
+
+		// The server's answer has no scores on the levels they played: the podium stays hidden.
+		Parse.ParseCloud.RegisterFunction("getlevelscores", r => MiniJSON.Json.Deserialize("{\"levels\":[{\"level_id\":"
+			+ LevelData.Instance.GetLevelByIndex(1).ID + "},{\"level_id\":" + LevelData.Instance.GetLevelByIndex(2).ID + "}]}"));
+		UnityLayer.GetLevelScores();
+		Engine.Step();
+		Assert.False(podium.activeSelf);
 	}
 
 	[Fact]

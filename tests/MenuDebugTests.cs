@@ -157,6 +157,22 @@ public class MenuDebugTests : GameTest
 	}
 
 	[Fact]
+	public void TheOneAndTwoStarScoreButtonsRecordScoresThatMissTheTimeTarget()
+	{
+		GameObject root = OpenDebugScreen();
+		root.GetComponent<DebugScreenController>().optionsButton.SendMessage("OnClick");
+		Engine.Step();
+		int first = LevelData.Instance.GetLevelByIndex(1).ID;
+
+		OptionButton(root, "Generate 1 star").SendMessage("OnClick");
+		Engine.Step(15);
+		Assert.Equal(new[] { true, false, false }, PlayerData.Instance.GetRecordScoreForUser(first, PlayerData.OwnUser).stars);
+		OptionButton(root, "Generate 2 star").SendMessage("OnClick");
+		Engine.Step(15);
+		Assert.Equal(new[] { true, true, false }, PlayerData.Instance.GetRecordScoreForUser(first, PlayerData.OwnUser).stars);
+	}
+
+	[Fact]
 	public void TheLitkuDebugButtonsGrantAndResetLitkuAndAHeldToggleShowsTheControls()
 	{
 		Engine.Scenes["LitkuDebug (IngameGUI)"] = delegate() {

@@ -203,6 +203,21 @@ public class MenuLevelMapTests : GameTest
 	}
 
 	[Fact]
+	public void AnOffScreenGateOpensOnceTheMapHasScrolledToIt()
+	{
+		Transform gate = OpenLevelMap().transform.Find("ScrollView/World1/Gate1");
+		gate.localPosition = new Vector3(0, 34, 0);
+
+		PlayerData.Instance.DebugUnlockUntil(6);
+		int frames = 0;
+		while (!PlayerData.Instance.GetGateData("egypt_gate_1").hasSeenUnlock && frames++ < 600) Engine.Step();
+
+		Assert.True(frames < 600);
+		// The camera shows -1 to 1 in y: the gate is on screen when it opens.
+		Assert.InRange(gate.position.y, -1f, 1f);
+	}
+
+	[Fact]
 	public void AClickOnTheGroundClearsTheHighlightAndTheTutorialIslandLeadsToTheTutorial()
 	{
 		bool tutorial = false;

@@ -257,7 +257,7 @@ public class TreasureTests : GameTest
 	}
 
 	[Fact]
-	public void TheServersTreasuresAreCachedForTheNextRun()
+	public void TheServersTreasuresAndFragmentsAreCachedForTheNextRun()
 	{
 		Parse.ParseCloud.RegisterFunction("gameversion", r => MiniJSON.Json.Deserialize("{\"gameversion\":1}"));
 		Parse.ParseCloud.RegisterFunction("gettreasures", r => MiniJSON.Json.Deserialize(
@@ -278,6 +278,7 @@ public class TreasureTests : GameTest
 		Assert.Equal("Sun Disk", cached.name);
 		Assert.Equal(new List<string> { "egypt_t1_1", "egypt_t1_2" }, cached.fragments);
 		Assert.Equal("The Statue of Horus", TreasureManager.Instance.GetTreasure("egypt_t2").name);
+		Assert.Equal("Left half", TreasureManager.Instance.GetFragment("egypt_t1_1").name);
 	}
 
 	[Fact]
@@ -310,6 +311,36 @@ public class TreasureTests : GameTest
 		Assert.Equal("diamond", dialog.GetComponentInChildren<TreasureRevealChest>().chestMeshes.material.name);
 	}
 
+	// The treasure view's row of one collection: tier headers, world icons, rewards and four slots.
+	static TreasureCollection CollectionRow()
+	{
+		GameObject prefab = Prefab("CollectionRow");
+		TreasureCollection row = prefab.AddComponent<TreasureCollection>();
+		foreach (string header in new[] { "Tier1", "Tier2", "Tier3" })
+		{
+			Child(Child(prefab, header), "Checkbox");
+			Child(prefab.transform.Find(header + "/Checkbox").gameObject, "Done").SetActive(false);
+			Label(prefab, header + "/Label");
+		}
+		row.tier1Header = prefab.transform.Find("Tier1").gameObject;
+		row.tier2Header = prefab.transform.Find("Tier2").gameObject;
+		row.tier3Header = prefab.transform.Find("Tier3").gameObject;
+		row.worldIcons = Child(prefab, "Icons");
+		Child(row.worldIcons, "Egypt").SetActive(false);
+		Child(row.worldIcons, "Ireland").SetActive(false);
+		row.coinReward = Label(prefab, "Coins");
+		row.notAwardedUI = Child(prefab, "NotAwarded");
+		row.awardedUI = Child(prefab, "Awarded");
+		UITexture[] slots = new UITexture[4];
+		for (int i = 0; i < 4; i++)
+		{
+			slots[i] = Child(prefab, "Slot" + i).AddComponent<UITexture>();
+			Label(slots[i].gameObject, "Name");
+		}
+		row.slot1 = slots[0]; row.slot2 = slots[1]; row.slot3 = slots[2]; row.slot4 = slots[3];
+		return row;
+	}
+
 	[Fact]
 	public void TheTreasureViewRendersEveryCollectionAndShowsATreasureWhenClicked()
 	{
@@ -321,30 +352,7 @@ public class TreasureTests : GameTest
 		view.scrollContainer = Child(go, "Scroll").transform;
 		view.CollectionCellHeight = 100;
 		view.WorldCollectionCellHeight = 50;
-		view.collectionPrefab = Prefab("CollectionRow");
-		TreasureCollection row = view.collectionPrefab.AddComponent<TreasureCollection>();
-		foreach (string header in new[] { "Tier1", "Tier2", "Tier3" })
-		{
-			Child(Child(view.collectionPrefab, header), "Checkbox");
-			Child(view.collectionPrefab.transform.Find(header + "/Checkbox").gameObject, "Done").SetActive(false);
-			Label(view.collectionPrefab, header + "/Label");
-		}
-		row.tier1Header = view.collectionPrefab.transform.Find("Tier1").gameObject;
-		row.tier2Header = view.collectionPrefab.transform.Find("Tier2").gameObject;
-		row.tier3Header = view.collectionPrefab.transform.Find("Tier3").gameObject;
-		row.worldIcons = Child(view.collectionPrefab, "Icons");
-		Child(row.worldIcons, "Egypt").SetActive(false);
-		Child(row.worldIcons, "Ireland").SetActive(false);
-		row.coinReward = Label(view.collectionPrefab, "Coins");
-		row.notAwardedUI = Child(view.collectionPrefab, "NotAwarded");
-		row.awardedUI = Child(view.collectionPrefab, "Awarded");
-		UITexture[] slots = new UITexture[4];
-		for (int i = 0; i < 4; i++)
-		{
-			slots[i] = Child(view.collectionPrefab, "Slot" + i).AddComponent<UITexture>();
-			Label(slots[i].gameObject, "Name");
-		}
-		row.slot1 = slots[0]; row.slot2 = slots[1]; row.slot3 = slots[2]; row.slot4 = slots[3];
+		view.collectionPrefab = CollectionRow().gameObject;
 		view.collectionRewardInfoPrefab = Prefab("WorldRow");
 		TreasureCollectionRewardInfo info = view.collectionRewardInfoPrefab.AddComponent<TreasureCollectionRewardInfo>();
 		info.title = Label(view.collectionRewardInfoPrefab, "Title");
@@ -388,5 +396,24 @@ public class TreasureTests : GameTest
 		Assert.False(detail.activeSelf);
 		egyptCommon.slot3.gameObject.SendMessage("OnClick");
 		Assert.Equal("Hidden treasure", view.detailedView.name.text);
+	}
+
+	[Fact]
+	public void ARenderedTreasureIsScaledToFillTheRenderCameraView()
+	{
+		Camera camera = Child(null, "RenderCamera").AddComponent<Camera>();
+		camera.targetTexture = new RenderTexture(256, 256, 24);
+		camera.transform.position = new Vector3(0, 0, -10);
+		Mesh unitSquare = new Mesh();
+		unitSquare.vertices = new[] { new Vector3(-0.5f, -0.5f, 0), new Vector3(0.5f, 0.5f, 0) };
+		((GameObject)Engine.Resources["Treasures/egypt_t1"]).transform.Find("Part0").gameObject.AddComponent<MeshFilter>().sharedMesh = unitSquare;
+		TreasureCollection row = CollectionRow();
+		row.Init(0, WorldData.Instance.GetWorldByTitle("Egypt").Collections[0], "Common", "Egypt");
+
+		// As the treasure view does once a frame: the model is shown to the camera, then destroyed at the frame's end.
+		row.RenderTreasure(camera);
+
+		// At 10 units the view is 2 * 10 * tan(30°) = 11.55 wide; the 1x1 model fills 0.95 of it.
+		Assert.Equal(10.97f, GameObject.Find("egypt_t1(Clone)").transform.localScale.x, 2);
 	}
 }

@@ -337,22 +337,30 @@ public class WorldTrapTests : WorldTest
 		Assert.Equal(BirdSubState.Normal, bird.birdSubState);
 	}
 
-	[Fact]
-	public void MovingTrapAndTowerMoveOnceWhenTheBirdEnters()
+	// A moving trap over one object at a steady velocity, set up before it wakes as a scene's is.
+	static GameObject MovingTrap(GameObject block, Vector3 amount, Vector3 velocity, Vector3 rotateAmount, Vector3 rotateVelocity, float triggerTime)
 	{
 		GameObject trapGo = Go("movingTrap");
 		trapGo.SetActive(false);
 		MovingTrapTriggerScript trap = trapGo.AddComponent<MovingTrapTriggerScript>();
-		GameObject block = Go("block");
-		block.isStatic = true;
 		trap.movingObject = new GameObject[] { block };
-		trap.movingAmount = new Vector3[] { new Vector3(3, 0, 0) };
-		trap.movingVelocity = new Vector3[] { new Vector3(0.5f, 0, 0) };
+		trap.movingAmount = new Vector3[] { amount };
+		trap.movingVelocity = new Vector3[] { velocity };
 		trap.stabileVelocity = new bool[] { true };
 		trap.maxVelocity = new float[] { 1f };
-		trap.rotateAmount = trap.rotateVelocity = new Vector3[] { Vector3.zero };
-		trap.triggerTime = new float[] { 0.5f };
+		trap.rotateAmount = new Vector3[] { rotateAmount };
+		trap.rotateVelocity = new Vector3[] { rotateVelocity };
+		trap.triggerTime = new float[] { triggerTime };
 		trapGo.SetActive(true);
+		return trapGo;
+	}
+
+	[Fact]
+	public void MovingTrapAndTowerMoveOnceWhenTheBirdEnters()
+	{
+		GameObject block = Go("block");
+		block.isStatic = true;
+		GameObject trapGo = MovingTrap(block, new Vector3(3, 0, 0), new Vector3(0.5f, 0, 0), Vector3.zero, Vector3.zero, 0.5f);
 		GameObject tower = Go("tower");
 		tower.AddComponent<MovingTowerScript>();
 		GameObject towerTrigger = Go("trigger", tower);
@@ -373,6 +381,18 @@ public class WorldTrapTests : WorldTest
 		Seconds(2f);
 		Assert.Equal(3f, block.transform.position.x, 4);
 		Assert.Equal(-5f, tower.transform.position.y, 4);
+	}
+
+	[Fact]
+	public void MovingTrapTurnsItsObjectByTheLargestRotateAmountWhenTheBirdEnters()
+	{
+		GameObject block = Go("block");
+		GameObject trapGo = MovingTrap(block, Vector3.zero, Vector3.zero, new Vector3(90, 90, 0), new Vector3(0, 1, 0), 0f);
+
+		Enter(trapGo, Other(11, "bodyTrigger"));
+		Seconds(3f);
+
+		Assert.InRange(block.transform.eulerAngles.y, 90f, 91f);
 	}
 
 	[Fact]

@@ -199,7 +199,7 @@ public class DebugOptionsPanelController : MonoBehaviour {
 
 		foreach(Level level in levels) {
 			int tokens = 0;
-			float time = 0f;
+			float time = level.ParSeconds + 1f;
 			int points = 0;
 			int stars = aHowManyStars;
 			// -1 picks 1 to 3 stars per level, since Random.Range with ints excludes the upper

@@ -179,8 +179,6 @@ public class MovingTrapTriggerScript : MonoBehaviour {
 					
 					
 					
-					// The largest component of rotateAmount limits the rotation; see getHighest
-					// for ties.
 					if (totalDegrees < getHighest(rotateAmount[index])){
 						if (o.rigidbody != null)
 							o.rigidbody.isKinematic = true;										
@@ -242,16 +240,8 @@ public class MovingTrapTriggerScript : MonoBehaviour {
 			
 	}
 	
-	/// <summary>
-	/// On ties the result falls through to z; for (5,5,1) this returns 1.
-	/// </summary>
 	float getHighest (Vector3 v){
-		if (v.x > v.y && v.x > v.z){
-			return v.x;
-		} else if (v.y > v.x && v.y > v.z){
-			return v.y;
-		}
-		return v.z;
+		return Mathf.Max(v.x, Mathf.Max(v.y, v.z));
 	}
 		
 	bool isThereNegative (Vector3 v){

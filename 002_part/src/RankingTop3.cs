@@ -42,9 +42,9 @@ public class RankingTop3 : MonoBehaviour {
 
 	void Refresh() {
 		var medalTable = MedalTable.getWorldTopList(WorldData.Instance.GetWorld(1));
-		// Fewer than three entries would index past the list below, so bail out first. hasTop3 is
-		// never reset here, so an earlier true value survives a later short list.
+		// Fewer than three entries would index past the list below, so bail out first.
 		if (medalTable.Count < 3) {
+			hasTop3 = false;
 			gameObject.SetActive(false);
 			return;
 		}

@@ -163,8 +163,8 @@ public class TreasureCollection : MonoBehaviour
 
 	/// <summary>
 	/// Scales the model to fill the camera view at its distance. The factor is length /
-	/// max(bx/length, by/length), then 0.95. For example, with length 2 and bounds 4×2, that gives
-	/// 2/2 = 1, so the scale becomes 0.95.
+	/// max(bx, by), then 0.95. For example, with length 2 and bounds 4×2, that gives
+	/// 2/4 = 0.5, so the scale becomes 0.475.
 	/// </summary>
 	private void ScaleGameObjectToCamera(Camera aRenderCamera, GameObject aGameObject)
 	{
@@ -185,7 +185,7 @@ public class TreasureCollection : MonoBehaviour
 		max = aRenderCamera.ViewportToWorldPoint(max);
 		float length = Mathf.Max(max.x - min.x, max.y - min.y);
 		
-		float requiredScalingFactor = length / Mathf.Max((bounds.size.x / length), bounds.size.y / length);
+		float requiredScalingFactor = length / Mathf.Max(bounds.size.x, bounds.size.y);
 		requiredScalingFactor *= 0.95f; // add a bit added padding
 		aGameObject.transform.localScale *= requiredScalingFactor;
 	}

@@ -169,8 +169,7 @@ public class TreasureManager
     }
 
     /// <summary>
-    /// Reads back only the treasures key. Cached fragments are written by Save but never restored
-    /// here, so fragments always start from the built-in list. A missing key leaves the built-in
+    /// Reads back the treasures and fragments that Save wrote. A missing key leaves the built-in
     /// data untouched.
     /// </summary>
     private void Load()
@@ -188,6 +187,15 @@ public class TreasureManager
                 {
                     var treasure = new Treasure(item);
                     _treasures[treasure.treasureID] = treasure;
+                }
+            }
+
+            if (json.ContainsKey(FRAGMENT_KEY))
+            {
+                foreach (var item in json.GetList<TJSON>(FRAGMENT_KEY))
+                {
+                    var fragment = new Fragment(item);
+                    _fragments[fragment.fragmentID] = fragment;
                 }
             }
         }

@@ -518,9 +518,7 @@ public class UILevelMapManager : MonoBehaviour {
                 Vector3 localPos = ScrollToView(nodeToPerform.transform, false);
 
                 Transform scrollViewTransform = scrollView.transform;
-                // Loops only while the scroll view is within 5 units of the target. A spring that
-                // starts far away exits at once, so this is not a wait for scrolling to finish.
-                while (Vector3.Distance(scrollViewTransform.localPosition, localPos) < 5f) {
+                while (Vector3.Distance(scrollViewTransform.localPosition, localPos) > 5f) {
                     // wait until finished scrolling. this is not actually mathematically sound, since the local position is just set to the value, so we use a distance "heuristic"
                     yield return null;
                 }
