@@ -16,8 +16,8 @@ public class CoreDialogTests : GameTest
 		manager.clickMask.SetActive(false);
 		manager.dialogHolder = Child(root, "DialogHolder");
 		Animation clips = manager.dialogHolder.AddComponent<Animation>();
-		manager.showDialogAnimation = Clip(clips, "DialogShow");
-		manager.hideDialogAnimation = Clip(clips, "DialogHide");
+		manager.showDialogAnimation = Clip(clips, "DialogShow", 0.25f);
+		manager.hideDialogAnimation = Clip(clips, "DialogHide", 0.25f);
 		manager.dialogHolder.AddComponent<EQEQAnimationManager>();
 	}
 
@@ -25,15 +25,6 @@ public class CoreDialogTests : GameTest
 	{
 		BBStateMachine.ChangeState("startscreen");
 		base.Dispose();
-	}
-
-	static AnimationClip Clip(Animation animation, string name)
-	{
-		AnimationClip clip = new AnimationClip();
-		clip.name = name;
-		clip.length = 0.25f;
-		animation.AddClip(clip, name);
-		return clip;
 	}
 
 	static GameObject Button(GameObject parent, string name)

@@ -37,8 +37,8 @@ public class CoreSpeechPopupTests : GameTest
 		popup.maxineHeadRoot = Child(popup.headHolder, "Maxine");
 		GameObject animated = Child(root, "Animated");
 		Animation clips = animated.AddComponent<Animation>();
-		popup.appearAnimation = Clip(clips, "PopupAppear");
-		popup.disappearAnimation = Clip(clips, "PopupDisappear");
+		popup.appearAnimation = Clip(clips, "PopupAppear", 0.2f);
+		popup.disappearAnimation = Clip(clips, "PopupDisappear", 0.2f);
 		popup.animationManager = animated.AddComponent<EQEQAnimationManager>();
 		popup.prewarmAnimations = new Animation[] { clips };
 		popup.charactersPerSecond = 20f;
@@ -49,15 +49,6 @@ public class CoreSpeechPopupTests : GameTest
 	{
 		BBStateMachine.ChangeState("startscreen");
 		base.Dispose();
-	}
-
-	static AnimationClip Clip(Animation animation, string name)
-	{
-		AnimationClip clip = new AnimationClip();
-		clip.name = name;
-		clip.length = 0.2f;
-		animation.AddClip(clip, name);
-		return clip;
 	}
 
 	static SpeechPopupParameters Parameters(string text, SpeechPopupParameters.DisappearStyle style)

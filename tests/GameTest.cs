@@ -34,6 +34,16 @@ public abstract class GameTest : IDisposable
 		return go;
 	}
 
+	// A clip of that name and length, added to animation.
+	protected static AnimationClip Clip(Animation animation, string name, float length)
+	{
+		AnimationClip clip = new AnimationClip();
+		clip.name = name;
+		clip.length = length;
+		animation.AddClip(clip, name);
+		return clip;
+	}
+
 	// The store lists every coin pack with a price, as a store set up for the game does.
 	protected static void StoreListsEveryCoinPack()
 	{

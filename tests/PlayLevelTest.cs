@@ -331,10 +331,7 @@ public abstract class PlayLevelTest : GameTest
 	{
 		Animation animation = go.AddComponent<Animation>();
 		foreach (string name in names) {
-			AnimationClip clip = new AnimationClip();
-			clip.name = name;
-			clip.length = 0.5f;
-			animation.AddClip(clip, name);
+			AnimationClip clip = Clip(animation, name, 0.5f);
 			if (animation.clip == null) animation.clip = clip;
 		}
 		return animation;

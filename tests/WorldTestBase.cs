@@ -113,10 +113,7 @@ public abstract class WorldTest : GameTest
 	{
 		Animation anim = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
 		foreach (string clip in clips) {
-			AnimationClip c = new AnimationClip();
-			c.name = clip;
-			c.length = 1f;
-			anim.AddClip(c, clip);
+			AnimationClip c = Clip(anim, clip, 1f);
 			if (anim.clip == null) anim.clip = c;
 		}
 		return anim;
