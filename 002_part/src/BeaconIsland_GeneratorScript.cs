@@ -380,7 +380,14 @@ public class BeaconIsland_GeneratorScript : MonoBehaviour
             if (Sounds.Toggled)
             {
                 sfx = MasterAudio.PlaySound3DAtTransform(Sounds.BeaconIslandActions.GasChargeLoop, this.transform);
-                sfx.ActingVariation.audio.loop = true;
+                if (sfx != null && sfx.ActingVariation != null && sfx.ActingVariation.audio != null)
+                {
+                    sfx.ActingVariation.audio.loop = true;
+                }
+                else
+                {
+                    sfx = null;
+                }
             }
         }
     }
