@@ -118,7 +118,7 @@ public class MenuGearTests : GameTest
 		first.gameObject.SetActive(true);
 		first.FromAppearanceData(read);
 		BirdAppearanceData worn = first.ToAppearanceData();
-		Assert.Equal("hat_viking_prefab", worn.hat);
+		Assert.Equal("hat_viking", worn.hat);
 
 		BirdAppearanceController second = Bird("Second");
 		second.gameObject.SetActive(true);

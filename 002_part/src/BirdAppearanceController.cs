@@ -97,8 +97,8 @@ public class BirdAppearanceController : MonoBehaviour {
 
 			// spawn the new one
 			opt.currentObject = AddObject(part, aGearName);
-			// The object is named by prefab name, not gear name; ToAppearanceData reads this name
-			// back.
+			// The object is named by prefab name, not gear name; ToAppearanceData reads the gear
+			// name instead.
 			opt.currentObject.name = gearName_prefab;
 			opt.currentGearName = aGearName;
 
@@ -158,11 +158,10 @@ public class BirdAppearanceController : MonoBehaviour {
 
 		// ---------------------------------------------------------------------
 		public BirdAppearanceData ToAppearanceData() {
-      // Reads the GameObject names, which hold prefab names and not gear names, and throws if
-      // either part has no gear spawned.
+      // Reads the stored gear names, which are null for a part with no gear spawned.
       BirdAppearanceData data = new BirdAppearanceData() {
-        hat = GetGearOptions(BirdGearPart.Hat).currentObject.name,
-        wheels = GetGearOptions(BirdGearPart.Wheels).currentObject.name
+        hat = GetGearOptions(BirdGearPart.Hat).currentGearName,
+        wheels = GetGearOptions(BirdGearPart.Wheels).currentGearName
       };
 
 			return data;
