@@ -104,7 +104,7 @@ public class BirdStateAir: BirdStateBase {
 	public void AddFlyForce() {
 		flyForceAdded = false;
 		if (playerBirdScript.birdSubState != BirdSubState.Unconscious) {
-			if (playerBirdScript.inputControls.balloonButtonDown) {
+			if (playerBirdScript.inputControls.inputFlyUp) {
 				// VelocityChange scaled by fixedDeltaTime adds dynamicUpForce per second of
 				// holding, regardless of mass.
 				rigidbody.AddForce(Vector3.up * Time.fixedDeltaTime * playerBirdScript.dynamicUpForce, ForceMode.VelocityChange);
