@@ -160,4 +160,28 @@ public class CoreDialogTests : GameTest
 		Assert.Null(Shown());
 		Assert.Contains(Mixpanel.Sent, l => l.StartsWith("SendEvent Dialog canceled"));
 	}
+
+	[Fact]
+	public void ACloseCallbackOpensTheNextDialogWhichShowsAndClosesInTurn()
+	{
+		RegisterDialog("First");
+		RegisterDialog("Second");
+		DialogParameters first = Parameters("First", string.Empty);
+		DialogParameters second = Parameters("Second", string.Empty);
+		List<string> closed = new List<string>();
+		EventDelegate.Add(first.onCloseDialog, delegate { closed.Add("First"); second.ShowDialog(); });
+		EventDelegate.Add(second.onCloseDialog, delegate { closed.Add("Second"); });
+
+		first.ShowDialog();
+		Engine.Step(30);
+		manager.clickMask.SendMessage("OnClick");
+		Engine.Step(60);
+		Assert.Equal("Second", Shown().name.Replace("(Clone)", ""));
+		Assert.NotNull(second.sessionVariables);
+
+		manager.clickMask.SendMessage("OnClick");
+		Engine.Step(30);
+		Assert.Equal(new List<string> { "First", "Second" }, closed);
+		Assert.Null(Shown());
+	}
 }

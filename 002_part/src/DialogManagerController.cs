@@ -207,16 +207,22 @@ public class DialogManagerController : MonoBehaviour {
 			Analytics.SendGADesignEvent(string.Format("Dialog:{0}:Cancel", parameters.dialogName), false);
 		}
 		
-		EventDelegate.Execute(parameters.onCloseDialog);
-		AnalyticsObject ao2 = new AnalyticsObject("Dialog closed", "name", parameters.dialogName);
+		DialogParameters closedParameters = parameters;
+		DialogSessionVariables closedSession = parameters.sessionVariables;
+		EventDelegate.Execute(closedParameters.onCloseDialog);
+		AnalyticsObject ao2 = new AnalyticsObject("Dialog closed", "name", closedParameters.dialogName);
 		Analytics.SendEventAll(ao2);
-		Analytics.SendGADesignEvent(string.Format("Dialog:{0}:Close", parameters.dialogName), false);
+		Analytics.SendGADesignEvent(string.Format("Dialog:{0}:Close", closedParameters.dialogName), false);
 
-		DialogSessionVariables.VoidDelegate delayedEvent = parameters.sessionVariables.delayedEvent;
+		DialogSessionVariables.VoidDelegate delayedEvent = closedSession.delayedEvent;
 
 		// we need to reset the session variables before firing the event
-		parameters.sessionVariables = null;
-		parameters = null;
+		if (closedParameters.sessionVariables == closedSession) {
+			closedParameters.sessionVariables = null;
+			if (parameters == closedParameters) {
+				parameters = null;
+			}
+		}
 		
 		if (delayedEvent != null) {
 			Debug.LogTrace("There is a delayed event for the closed dialog, executing it now", Debug.cat.mainMenu, gameObject);
