@@ -50,7 +50,6 @@ public class EQEQAnimationManager : MonoBehaviour
         if (_accumTime >= _currState.length) 
         {
             LORNEREX.Debug.LogDebug("Stopping animation now that it's finished", LORNEREX.Debug.cat.Animation, gameObject);
-            this.OnAnimationCompleted();
             isPlaying = false;
 
             // Gameobjects that are parents of gameobjects with animations are sometimes disabled
@@ -68,13 +67,18 @@ public class EQEQAnimationManager : MonoBehaviour
             {
                 _currState.enabled = false;
             }
+            this.OnAnimationCompleted();
         }
     }
 
     System.Collections.IEnumerator SetAnimationDisabledOnNextFrame() 
     {
+        AnimationState state = _currState;
         yield return new WaitForEndOfFrame();
-        _currState.enabled = false;
+        if (state != _currState || !isPlaying)
+        {
+            state.enabled = false;
+        }
     }
 
     public void PlayAnimation(string suffix = null, System.Action onAnimationCompletedAction = null) 
