@@ -48,6 +48,7 @@ public class PlayLevelClearedTests : PlayLevelTest
 		Assert.Equal("-10.00", cleared.timeText.text);
 		RecordScore record = PlayerData.Instance.GetRecordScoreForUser(level.ID, PlayerData.OwnUser);
 		Assert.Equal(40500, record.score);
+		Assert.True(record.SavedToLocal);
 		Assert.True(LORNEREX.FileManager.ReplayExists(record));
 		Assert.False(PlayerData.Instance.IsLocked(LevelData.Instance.GetLevelByIndex(3).ID));
 

@@ -324,8 +324,8 @@ public class LevelClearedGUIScript : MonoBehaviour {
 			FileManager.WriteReplay(playerScore, ReplayManager.Instance.CurrentPlayerLatestReplay.ToJSONString());
 			// The flags are set before the record is stored and the score submitted, so both steps
 			// see this state.
-			playerScore.SavedToServer = true;
-			playerScore.SavedToLocal = false;
+			playerScore.SavedToServer = false;
+			playerScore.SavedToLocal = true;
 
 			// SetRecordScore's return value is shifted by one so that any stored record gives a
 			// position of 1 or more; -1 keeps meaning "no new record" for the checks below and in
