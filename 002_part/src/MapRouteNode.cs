@@ -32,6 +32,7 @@ public class MapRouteNode : MonoBehaviour {
     /// </summary>
     private IEnumerator Blink(bool aValue) {
         yield return new WaitForSeconds(0.2f);
+        if (!_blink) yield break;
         _on.SetActive(aValue);
 
         if (_blink) {
