@@ -116,7 +116,7 @@ public class CoreScreenNavigationTests : GameTest
 		gui.RequestPause(false, dialog);
 		dialog.SetActive(true);
 		Engine.Step();
-		Assert.Equal(new List<bool> { true, false, true, true }, changes);
+		Assert.Equal(new List<bool> { true, false, true, false, true }, changes);
 	}
 
 	[Fact]

@@ -425,7 +425,7 @@ public class MasterGUIController : MonoBehaviour
         if (_pauseState != PauseState.None)
         {
             Debug.LogWarning("ClearAnyPauseMode called, current pause mode is " + _pauseState, Debug.cat.IngameGUI);
-            _pauseState = PauseState.None;
+            LeavePauseState();
 
             _pauseRequesters.Clear();
 
