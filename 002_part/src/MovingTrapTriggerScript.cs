@@ -26,6 +26,7 @@ public class MovingTrapTriggerScript : MonoBehaviour {
 	public float[] triggerTime;
 	
 	private List<Vector3> force = new List<Vector3>();
+	private List<Vector3> rotateForce = new List<Vector3>();
 	private List<bool> firstMove = new List<bool>();
 	
 	private bool startMovingObject;
@@ -85,6 +86,7 @@ public class MovingTrapTriggerScript : MonoBehaviour {
 	
 	void SetStartingValues (){
 		firstMove = new List<bool>();
+		rotateForce = new List<Vector3>();
 		startingPosition = new List<Vector3>();
 		startingRotation = new List<Vector3>();
 		
@@ -109,6 +111,7 @@ public class MovingTrapTriggerScript : MonoBehaviour {
 			
 			
 			force.Add (Vector3.zero);
+			rotateForce.Add (Vector3.zero);
 			
 			firstMove.Add (true);
 			
@@ -186,19 +189,18 @@ public class MovingTrapTriggerScript : MonoBehaviour {
 							
 							
 							
-							if(force[index].sqrMagnitude < maxVelocity[index]*maxVelocity[index])
+							if(rotateForce[index].sqrMagnitude < maxVelocity[index]*maxVelocity[index])
 							{
 								
-								// Rotation shares the force entry with movement, so an object that
-								// moves and rotates adds both velocities into one vector.
-								force[index] += rotateVelocity[index]*0.1f;
+								// Rotation keeps its own force entry, separate from movement.
+								rotateForce[index] += rotateVelocity[index]*0.1f;
 								
 							}
 						} else {
-							force[index] = rotateVelocity[index];
+							rotateForce[index] = rotateVelocity[index];
 						}
 						
-						o.transform.eulerAngles += force[index];
+						o.transform.eulerAngles += rotateForce[index];
 						
 					} 
 					else if (moved == false)
