@@ -73,6 +73,19 @@ public class WorldEnemyTests : WorldTest
 		Assert.False(PenguinAnim(cannon).gameObject.activeSelf || cannon.collider.enabled);
 	}
 
+	[Fact]
+	public void PenguinCannonTiltsTheBarrelUpByTheArctangentOfTheBirdsOffset()
+	{
+		Score();
+		Bird(new Vector3(10, 5, 0));
+		PenguinCannonScript cannon = Cannon();
+		Engine.Step();
+		Enter(cannon);
+		Seconds(2f);
+		float tilt = cannon.transform.Find("cannon/pgunner_turret_rig_pf/pgunner2_turret/cannon_turret__CA/cannon_barrel__CA").localEulerAngles.x;
+		Assert.InRange(Mathf.DeltaAngle(0f, tilt), -27.1f, -26f);
+	}
+
 	[Theory]
 	[InlineData(BirdState.Wheels, 11f, true)]
 	[InlineData(BirdState.Wheels, 9f, false)]

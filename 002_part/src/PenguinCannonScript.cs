@@ -425,22 +425,21 @@ public class PenguinCannonScript : MonoBehaviour {
 			
 			float angle;
 
-			// Divides the smaller offset by the larger so the Asin or Acos argument stays within 0
-			// to 1; negative angles tilt the barrel up. If both offsets are zero, yy/xx is 0/0 and
-			// the angle comes out NaN.
+			// The elevation comes from the arctangent of the vertical over the horizontal offset;
+			// negative angles tilt the barrel up. If both offsets are zero, the angle comes out 0.
 			if(xx > yy)
 			{
 				if(birdPosY > turretPosY)
 				{
-					angle = -Mathf.Asin (yy/xx) * Mathf.Rad2Deg;
+					angle = -Mathf.Atan2 (yy, xx) * Mathf.Rad2Deg;
 				} else 
-					angle = Mathf.Asin (yy/xx) * Mathf.Rad2Deg;
+					angle = Mathf.Atan2 (yy, xx) * Mathf.Rad2Deg;
 			} else {
 				if(birdPosY > turretPosY)
 				{
-					angle = -Mathf.Acos (xx/yy) * Mathf.Rad2Deg;
+					angle = -Mathf.Atan2 (yy, xx) * Mathf.Rad2Deg;
 				} else 
-					angle = Mathf.Acos (xx/yy) * Mathf.Rad2Deg;
+					angle = Mathf.Atan2 (yy, xx) * Mathf.Rad2Deg;
 			}
 		
 			cannonAdvancedRotate = Quaternion.Euler(new Vector3(angle, 0, 0));
