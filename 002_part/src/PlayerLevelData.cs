@@ -44,8 +44,8 @@ public class PlayerLevelData : ParseObject
 		levelId = json.GetInt(LEVEL_ID_KEY);
 		world = json.GetString(WORLD_KEY);
 
-		// A record without stars ends up with an empty list, not null, so the three-index reads in
-		// ToString, getData and getBestStarsCount throw on it.
+		// A record without stars gets three false flags, as the levelId constructor gives, so the
+		// three-index reads in ToString, getData and getBestStarsCount hold.
 		var oldStars = new List<bool>();
 		if (json.ContainsKey(STARS_KEY))
 		{
@@ -53,7 +53,7 @@ public class PlayerLevelData : ParseObject
 			for (int i = 0; i < 3; ++i)
 				oldStars.Add(starsObject.GetBool(STAR_COMPONENT_KEYS[i]));
 		}
-		stars = oldStars;
+		stars = oldStars.Count == 3 ? oldStars : new List<bool> { false, false, false };
 	}
 
 	[ParseFieldName(USER_INFO_KEY)]
