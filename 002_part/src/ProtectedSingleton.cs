@@ -11,8 +11,8 @@ public class ProtectedSingleton<T> : MonoBehaviour where T : MonoBehaviour {
     private static bool applicationIsQuitting = false;
     public static T Instance {
         get {
-            // Once any instance is destroyed, every later access returns null for the rest of the
-            // run.
+            // Once the application starts quitting, every later access returns null for the rest
+            // of the run.
             if (applicationIsQuitting)
             {
                 Debug.LogWarning("[Singleton] Instance '" + typeof(T) + "' already destroyed on application quit. Won't create again - returning null.");
@@ -71,6 +71,10 @@ public class ProtectedSingleton<T> : MonoBehaviour where T : MonoBehaviour {
     public void OnDestroy () 
     {
         Debug.LogWarning("Singleton destroying!!");
+    }
+
+    public void OnApplicationQuit ()
+    {
         applicationIsQuitting = true;
     }
 }
