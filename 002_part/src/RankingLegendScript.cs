@@ -46,6 +46,7 @@ public class RankingLegendScript : MonoBehaviour {
         _closeButton.gameObject.SetActive(aShowCloseButton);
 
         _isOpen = true;
+        gameObject.SetActive(true);
         _panel.alpha = 0.0f;
         TweenAlpha tween = TweenAlpha.Begin(gameObject, FADE_TIME, 1);
         // The fade-in starts after 0.2 seconds.
