@@ -76,6 +76,7 @@ public class RankingTop3 : MonoBehaviour {
 		}
 		LORNEREX.Debug.LogDebug("Showing Top-3", LORNEREX.Debug.cat.GUI, gameObject);
 		gameObject.SetActive(true);
+		StopAllCoroutines();
 
 		// Pull up then start dropdown
 		BBMisc.SetAnimationToFirstFrame(GetComponent<Animation>().animation);
@@ -96,7 +97,7 @@ public class RankingTop3 : MonoBehaviour {
 		// Start fall off then pull up
 		BBMisc.PlayAnimationBackwards(GetComponent<Animation>().animation);
 		// Deactivation waits one clip length so the fall-off animation can finish; deactivating
-		// stops running coroutines, so a later ShowSelf is not overridden by this one.
+		// is stopped by a later ShowSelf, so that ShowSelf is not overridden by this one.
 		StartCoroutine(WaitAndDisable(GetComponent<Animation>().animation.clip.length));
 	}
 	System.Collections.IEnumerator WaitAndDisable(float wait) {
