@@ -190,7 +190,7 @@ public class RecordScore : ParseObject {
 		}
 		pb.Add(STARS_KEY,starsJSON);
 		IList boosterList = new ArrayList();
-		for (int i= 0; i < boosters.Count; i++)
+		for (int i= 0; boosters != null && i < boosters.Count; i++)
 		{
 			boosterList.Add(boosters[i]);
 		}
