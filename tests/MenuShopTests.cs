@@ -203,6 +203,7 @@ public class MenuShopTests : GameTest
 		Tile(hats, "hat_viking").gameObject.SendMessage("OnClick");
 
 		Assert.True(dialog.gameObject.activeSelf);
+		Assert.True(dialog.textureLoader.gameObject.activeSelf);
 		Assert.Equal(0f, hats.scrollPanel.alpha);
 		List<string> packs = new List<string>();
 		foreach (ShopCoinProductItemController pack in dialog.itemGrid.GetComponentsInChildren<ShopCoinProductItemController>()) {

@@ -44,7 +44,7 @@ public class ShopInsufficientGoldController : MonoBehaviour
             textureLoader.filename_sd = graData.TexturePathHD;
             textureLoader.filename_hd = graData.TexturePathHD;
             textureLoader.LoadTexture();
-            textureLoader.gameObject.SetActive(false);
+            textureLoader.gameObject.SetActive(true);
             productImage.gameObject.SetActive(false);
         } else {
             // Uses the first atlas that contains the sprite. If none has it, the atlas keeps its
@@ -58,7 +58,7 @@ public class ShopInsufficientGoldController : MonoBehaviour
             }
             productImage.spriteName = graData.SpriteName;
             textureLoader.gameObject.SetActive(false);
-            productImage.gameObject.SetActive(false);
+            productImage.gameObject.SetActive(true);
         }
         buyLabel.text = BBMisc.FormatWithThousandSeparator(product.coinPrice);
 
