@@ -41,8 +41,8 @@ public class SpringCrateFunctionalScript : MonoBehaviour
 	void FixedUpdate () 
 	{
 		if(triggered){
-			// Rearms near the clip's end, or when time is 0 because it has stopped.
-			if(anim[this.animationName[ANIMATION_TRIGGERING]].time >= anim[this.animationName[ANIMATION_TRIGGERING]].length - 0.2f ||anim[this.animationName[ANIMATION_TRIGGERING]].time == 0){
+			// Rearms near the clip's end, or once the clip has stopped playing.
+			if(anim[this.animationName[ANIMATION_TRIGGERING]].time >= anim[this.animationName[ANIMATION_TRIGGERING]].length - 0.2f ||!anim.IsPlaying(this.animationName[ANIMATION_TRIGGERING])){
 				SetToTriggerState();
 			}	
 		}
