@@ -272,8 +272,8 @@ public class TCameraPositioning
 			}
 		}
 
-		// Stays Vector3.zero if every hit distance is negative, i.e. each hit is within 0.5 units
-		// of the bird.
+		// Farthest hit point; it is the bird position when every hit is within 0.5 units of the
+		// bird.
 		return returnPoint;
 	}
 
@@ -282,9 +282,8 @@ public class TCameraPositioning
 		RaycastHit raycastHit;
 		if (Physics.Raycast(birdPosition, direction, out raycastHit, maxDistance, ~((1 << 11) | (1 << 12))))
 		{
-			// A hit closer than 0.5 gives a negative value, which the caller reads as "nothing
-			// hit".
-			return raycastHit.distance - 0.5f; // So, not directly attach the center (then harder when bird returning).
+			// A hit closer than 0.5 gives 0, so the caller keeps the point at the bird.
+			return Mathf.Max(raycastHit.distance - 0.5f, 0f); // So, not directly attach the center (then harder when bird returning).
 		}
 
 		return -1f;
