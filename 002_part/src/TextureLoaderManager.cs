@@ -137,7 +137,11 @@ public class TextureLoaderManager : ProtectedSingleton<TextureLoaderManager> {
 	public void DestroyAllTextures()
 	{
 		Debug.LogError("DestroyAllTextures");
-		// Also throws if no texture was ever loaded, because textureDict is still null then.
+		// Nothing to do if no texture was ever loaded, because textureDict is still null then.
+		if(textureDict == null)
+		{
+			return;
+		}
 		foreach(KeyValuePair<string,Texture2D> pair in textureDict)
 		{
 			Destroy(pair.Value);
