@@ -94,8 +94,8 @@ public class WorldTrapTests : WorldTest
 		Assert.Equal(0.38f, near.GetComponent<FreezeParams>().seconds, 3);
 	}
 
-	[Fact]
-	public void BoulderLaunchesOnceOnTheBirdShakesTheCameraIsCappedAndStopped()
+	// The bird, the following camera and a boulder trap with its activation trigger.
+	TrapBoulder BoulderTrap()
 	{
 		Bird(Vector3.zero);
 		TCamera cam = Add<TCamera>("Camera");
@@ -110,6 +110,14 @@ public class WorldTrapTests : WorldTest
 		trap.boulder.AddComponent<Rigidbody>().isKinematic = true;
 		trap.boulder.SetActive(false);
 		trap.triggerActive.Add(Go("activate").transform);
+		return trap;
+	}
+
+	[Fact]
+	public void BoulderLaunchesOnceOnTheBirdShakesTheCameraIsCappedAndStopped()
+	{
+		TrapBoulder trap = BoulderTrap();
+		GameObject trapGo = trap.gameObject;
 		trap.startImpulse = new Vector3(50, 0, 0);
 		trap.maxSpeed = 20f;
 		trap.boulderLifeTime = 3f;
@@ -131,6 +139,22 @@ public class WorldTrapTests : WorldTest
 		Assert.Equal(0f, TCamera.Instance.getSpecialRulesTotalCameraShake());
 		Seconds(3f);
 		Assert.True(trapGo == null);
+	}
+
+	[Fact]
+	public void BoulderLaunchedDuringTheLightShakeLeavesTheCameraStillAfterBothShakes()
+	{
+		TrapBoulder trap = BoulderTrap();
+		trap.triggerShake.Add(Go("shake").transform);
+		Engine.Step();
+
+		trap.OnTriggerShake(BirdBody());
+		Assert.Equal(0.15f, TCamera.Instance.getSpecialRulesTotalCameraShake(), 3);
+		Seconds(0.2f);
+		trap.OnTriggerActive(BirdBody());
+		Assert.True(trap.boulder.activeSelf);
+		Seconds(0.6f);
+		Assert.Equal(0f, TCamera.Instance.getSpecialRulesTotalCameraShake());
 	}
 
 	[Theory]

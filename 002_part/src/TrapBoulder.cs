@@ -60,13 +60,14 @@ public class TrapBoulder : MonoBehaviour
 		// Light shake is only added when no strong shake is running and the camera has no shake
 		// active, so it never stacks on another shake.
 		TCameraSpecialRulesObject cameraShakeSpecialRules = new TCameraSpecialRulesObject (1,lightShakingForce,null, 0);
+		bool lightAdded = false;
 		if( !strongShake && (TCamera.Instance.getSpecialRulesTotalCameraShake () == 0)){
 			TCamera.Instance.addSpecialRules(cameraShakeSpecialRules);
+			lightAdded = true;
 		}
 		yield return new WaitForSeconds (howLongShakingLight);
-		// If a strong shake began meanwhile, the strong coroutine owns removal, so the light rules
-		// are left alone.
-		if(!strongShake){
+		// The light rules are removed whenever this coroutine added them.
+		if(lightAdded){
 			TCamera.Instance.removeSpecialRules(cameraShakeSpecialRules);
 		}
 
