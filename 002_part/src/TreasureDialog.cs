@@ -112,8 +112,11 @@ public class TreasureDialog : MonoBehaviour
 	
 	void HandleFragmentGrantProcessed (bool aSuccess, Fragment aFragment, string aErrorMessage = null, Exception e = null)
 	{
-		// This runs whatever aSuccess is, so a failed grant still hides the map and starts the
-		// chest and reward reveal.
+		// A failed grant leaves the map shown and starts no chest or reward reveal.
+		if (!aSuccess) {
+			LORNEREX.Debug.LogDebug("Fragment grant failed: " + aErrorMessage);
+			return;
+		}
 		AnimateDown();
 		LORNEREX.Debug.LogDebug("HandleTreasureGrantProcessed");
 		rewardChest = Instantiate(rewardChestPrefab) as GameObject;
