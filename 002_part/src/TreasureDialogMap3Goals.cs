@@ -68,7 +68,7 @@ public class TreasureDialogMap3Goals : MonoBehaviour
 				path[i+1].ShowState(TreasureDialogPathNode.PathStates.Hidden);
 				i++;
 				index -= 2;
-			} else if ((i + index) < (15 - starsGoal3)) {
+			} else if ((i + index) >= starsGoal3) {
 				path[i].ShowState(TreasureDialogPathNode.PathStates.StarDot);
 			} else if ((i + index) < aStage.CollectedStars) {
 				path[i].ShowState(TreasureDialogPathNode.PathStates.FilledStar);
