@@ -94,13 +94,13 @@ public class TreasureRevealChest : MonoBehaviour
 		GameObject treasureModel = Object.Instantiate(Resources.Load(ProductGraphicDB.Instance.Get(aTreasure.treasureID).PrefabNameWithPath)) as GameObject;
 		treasureModel.transform.localScale = Vector3.one;
 		treasureModel.SetParent(treasureContainer);
-		// One flag per fragment in the treasure's order. A piece shows only when the player's
-		// product count for it is exactly 1.
+		// One flag per fragment in the treasure's order. A piece shows when the player owns
+		// it.
 		bool[] visiblePieces = new bool[aTreasure.fragments.Count];
 		int p = 0;
 		while (p < aTreasure.fragments.Count)
 		{
-			visiblePieces[p] = PlayerData.OwnUser.getProduct(aTreasure.fragments[p]) == 1;
+			visiblePieces[p] = PlayerData.OwnUser.HasProduct(aTreasure.fragments[p]);
 			p++;
 		}
 		treasureModel.GetComponent<TreasurePrefabController>().Init(visiblePieces, false);
