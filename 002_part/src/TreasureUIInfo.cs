@@ -14,7 +14,7 @@ public class TreasureUIInfo : MonoBehaviour
 
 		GameObject aGameObject = Instantiate(Resources.Load(ProductGraphicDB.Instance.Get(aTreasure.treasureID).PrefabNameWithPath)) as GameObject;
 		aGameObject.transform.localScale = Vector3.one;
-		aGameObject.transform.SetParent(container);
+		aGameObject.transform.SetParent(container, false);
 		
 		bool[] aVisibleChildren = new bool[aTreasure.fragments.Count];
 		bool alreadyCreated = false;
