@@ -43,8 +43,8 @@ public class UILevelMapManager : MonoBehaviour {
     public UILevelMapProgressMarker progressMarker;
 	public GameObject TreasureNotificationIcon;
 	/// <summary>
-	/// Static, so it stays true across scene reloads. Only the first map instance ever subscribes
-	/// here, yet OnDestroy unsubscribes each time.
+	/// Static, so at most one map instance subscribes at a time. OnDestroy unsubscribes and clears
+	/// it, so a reloaded map subscribes again.
 	/// </summary>
 	private static bool STATE_LISTENER_ADDED = false;
 
@@ -69,8 +69,8 @@ public class UILevelMapManager : MonoBehaviour {
         scrollView = GetComponentInChildren<UIScrollView>();
         CollectNodes();
         StartCoroutine(LoaderFunc());
-        // The static flag keeps a reloaded map from adding a second state listener for the whole
-        // process.
+        // The static flag keeps a map from adding a second state listener while one is still
+        // subscribed.
         if (!STATE_LISTENER_ADDED) {
 			BBStateMachine.StateChangedEvent += this.HandleStateChangedEvent;
 			STATE_LISTENER_ADDED = true;
@@ -174,6 +174,7 @@ public class UILevelMapManager : MonoBehaviour {
 		EnvironmentManager.NewFriendsAddedEvent -= this.newFriendsAdded;
         EnvironmentManager.PlayerIdentifyChangedEvent -= this.playerIdentifyChanged;
 		BBStateMachine.StateChangedEvent -= this.HandleStateChangedEvent;
+		STATE_LISTENER_ADDED = false;
 		// Clearing the singleton keeps callers from reaching a destroyed map.
 		instance = null;
     }
