@@ -81,7 +81,7 @@ public class UILevelMapNodeBase : MonoBehaviour {
 
         // A jump of more than 5 units plays an ambience sound. Moves of 0.5 or less are ignored to
         // avoid small transform writes.
-        if (distToOld > 5f) {
+        if (distToOld > 5f && oldPos != Vector3.up * -1000) {
             MasterAudio.PlaySound(LevelSelectionAmbienceEgypt.Details, 1, null, 0, null, false, false);
         }
 
