@@ -58,7 +58,8 @@ public class UILevelMapTreasure : UILevelMapNodeBase {
             bottomInstance.localScale = Vector3.one;
         }
 
-        // Runs even when stage is null from Start, which then throws here.
+        // Without a stage there is no chest state to show; only the bottom is set up.
+        if (stage == null) return;
         bool hasFreshTreasure = stage.CanCollectSomething;
         bool hasCollectedAll = stage.HasCollectedAll;
 
