@@ -58,6 +58,7 @@ public class UIScoreSidebar : MonoBehaviour {
 		}
 		// Invalidates any build still running from an earlier call.
 		runningScoreListCoroutineID += 1;
+		currentLevelDisplayed = null;
 		LORNEREX.Debug.LogDebug("UIScoreSidebar.setScoreList(...): Starting coroutine, runningScoreListCoroutineID="+runningScoreListCoroutineID, LORNEREX.Debug.cat.UI, gameObject);
 		StartCoroutine(_setScoreList(level, recordScoreList, playerScore, runningScoreListCoroutineID));
 	}
