@@ -97,8 +97,8 @@ public class UIWobbleButton : MonoBehaviour
         ClearTweens();
         // Stopped by name; this only works because the coroutine is started by string.
         StopCoroutine("AnalyzeMouseRelease");
-        // Resets this transform, not objectToAnimate, when the two differ.
-        transform.localScale = Vector3.one;
+        // Resets objectToAnimate, or this transform before Start has assigned it.
+        (objectToAnimate != null ? objectToAnimate.transform : transform).localScale = Vector3.one;
     }
 
     void HandleClick(GameObject go)
