@@ -23,8 +23,9 @@ public class WoodenCrate : MonoBehaviour {
 				// Counted before the loop because unparenting children changes the live child
 				// count.
 				int childCount = contentParent.childCount;//for checking if there is only one
-				foreach (Transform child in contentParent)
+				for (int i = childCount - 1; i >= 0; i--)
 				{
+					Transform child = contentParent.GetChild(i);
 					child.localPosition = new Vector3(0.0f, 0.5f, 0.0f);
 					child.gameObject.SetActive(true);
 					child.parent = null;
