@@ -96,7 +96,7 @@ public class boboMissileProjectileScript : MonoBehaviour
 	
 	void OnTriggerEnter (Collider other) {		// Target detection
 		// Hits are matched by object name, not reference, and only the first one counts.
-		if (other && other.gameObject && other.gameObject.name == finalMissileTarget.name && !missileDetonated) {
+		if (other && other.gameObject && finalMissileTarget != null && other.gameObject.name == finalMissileTarget.name && !missileDetonated) {
 			missileDetonated = true;
 			detonateCoroutine = detonateMissile(0);
 			StartCoroutine(detonateCoroutine);
@@ -107,7 +107,7 @@ public class boboMissileProjectileScript : MonoBehaviour
 		if (waypointIsRandom) {
 			// Beyond 50 units, a new wander point is placed 30 units toward the target, plus up to
 			// 10 units of random spread, and replaced every 0.5 seconds.
-			if (Vector3.Distance(transform.position, finalMissileTarget.transform.position) > 50.0f) {
+			if (finalMissileTarget != null && Vector3.Distance(transform.position, finalMissileTarget.transform.position) > 50.0f) {
 				if (wanderingCoroutine != null) StopCoroutine(wanderingCoroutine);
 				if (!randomWaypointObj) randomWaypointObj = new GameObject();
 				
