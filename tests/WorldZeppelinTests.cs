@@ -137,6 +137,11 @@ public class WorldZeppelinTests : WorldTest
 		Seconds(2.5f);
 		Assert.Empty(Object.FindObjectsOfType(typeof(zeppelinReticleScript)));
 		Assert.False(attack.zeppelinAttacking);
+
+		// Chasing again after the hit, it aims a new volley.
+		motion.startFollow();
+		Seconds(0.7f);
+		Assert.Equal(3, Object.FindObjectsOfType(typeof(zeppelinReticleScript)).Length);
 	}
 
 	[Fact]

@@ -271,6 +271,7 @@ public class zeppelinAttackScript : MonoBehaviour {
     {
         fireOnPlayer = true;
         zeppelinAttacking = false;
+        playerIsHit = false;
 
         playerTarget = PlayerBirdScript.Instance.transform;
 
@@ -286,8 +287,8 @@ public class zeppelinAttackScript : MonoBehaviour {
 
     public void startAttack()
     {
-        // A hit ends attacks until playerIsHit is cleared, which only happens inside the attack
-        // loop.
+        // A hit ends attacks until playerIsHit is cleared, which happens inside the attack loop or
+        // in resetAttack.
         if (playerIsHit) return;
 
         zeppelinAttacking = true;
