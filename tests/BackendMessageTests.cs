@@ -4,7 +4,7 @@ using Parse;
 using UnityEngine;
 using Xunit;
 
-// Job 3 of issue 14: server messages, from UnityLayer's calls through the parser classes.
+// Server messages, from UnityLayer's calls through the parser classes.
 public class BackendMessageTests : GameTest
 {
 	const int LevelID = 9001;

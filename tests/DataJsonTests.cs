@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Job 1 of issue 14: TJSON, the game's JSON wrapper.
+// TJSON, the game's JSON wrapper.
 public class DataJsonTests : GameTest
 {
 	const string Saved = "{\"name\":\"Bobo\",\"level\":12,\"time\":31.5,\"done\":true,\"ids\":[\"a\",\"b\"],\"nested\":{\"x\":3},\"items\":[{\"k\":1},{\"k\":2}]}";

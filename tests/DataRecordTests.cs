@@ -5,7 +5,7 @@ using Parse;
 using UnityEngine;
 using Xunit;
 
-// Job 2 of issue 14: the records to JSON and back, and the order of record scores.
+// The records to JSON and back, and the order of record scores.
 public class DataRecordTests : GameTest
 {
 	const int LevelID = 9001;

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Job 4 of issue 14: TreasureManager's grants and cache, and the treasure screens.
+// TreasureManager's grants and cache, and the treasure screens.
 public class TreasureTests : GameTest
 {
 	readonly List<string> grants = new List<string>();
