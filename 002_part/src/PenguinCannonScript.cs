@@ -427,20 +427,11 @@ public class PenguinCannonScript : MonoBehaviour {
 
 			// The elevation comes from the arctangent of the vertical over the horizontal offset;
 			// negative angles tilt the barrel up. If both offsets are zero, the angle comes out 0.
-			if(xx > yy)
+			if(birdPosY > turretPosY)
 			{
-				if(birdPosY > turretPosY)
-				{
-					angle = -Mathf.Atan2 (yy, xx) * Mathf.Rad2Deg;
-				} else 
-					angle = Mathf.Atan2 (yy, xx) * Mathf.Rad2Deg;
-			} else {
-				if(birdPosY > turretPosY)
-				{
-					angle = -Mathf.Atan2 (yy, xx) * Mathf.Rad2Deg;
-				} else 
-					angle = Mathf.Atan2 (yy, xx) * Mathf.Rad2Deg;
-			}
+				angle = -Mathf.Atan2 (yy, xx) * Mathf.Rad2Deg;
+			} else 
+				angle = Mathf.Atan2 (yy, xx) * Mathf.Rad2Deg;
 		
 			cannonAdvancedRotate = Quaternion.Euler(new Vector3(angle, 0, 0));
 		
