@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine: Resources.Load: prefabs registered in Engine.Resources, text data from 002_part/Resources, else blank placeholders.
+// Stand-in for UnityEngine: Resources.Load: prefabs registered in Engine.Resources, text data from src/Resources, else blank placeholders.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,13 +31,13 @@ namespace UnityEngine
 			return asset;
 		}
 
-		// The game's data files: 002_part/Resources/<path>.json|.txt|.bytes, found above the program's folder.
+		// The game's data files: src/Resources/<path>.json|.txt|.bytes, found above the program's folder.
 		static TextAsset ReadText(string path, Type type)
 		{
 			if (type != typeof(Object) && type != typeof(TextAsset)) return null;
 			if (dataFolder == null)
 				for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null && dataFolder == null; d = d.Parent)
-					if (Directory.Exists(Path.Combine(d.FullName, "002_part", "Resources"))) dataFolder = Path.Combine(d.FullName, "002_part", "Resources");
+					if (Directory.Exists(Path.Combine(d.FullName, "src", "Resources"))) dataFolder = Path.Combine(d.FullName, "src", "Resources");
 			if (dataFolder == null) return null;
 			foreach (string ext in new[] { ".json", ".txt", ".bytes" })
 			{
