@@ -57,7 +57,7 @@ public class WoodenCrate : MonoBehaviour {
 			Transform crateBox = transform.FindChild("Crate Box");
 			if (crateBox != null)
 			{
-                (crateBox.GetComponent<MeshRenderer>() as Renderer).enabled = false;
+                crateBox.GetComponent<MeshRenderer>().enabled = false;
                 crateBox.collider.enabled = false;
 			}
 			
