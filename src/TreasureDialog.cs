@@ -48,12 +48,12 @@ public class TreasureDialog : MonoBehaviour
 		
 		// The three-goal map is used while a first-three goal can be collected or while those
 		// goals have not all been collected. Otherwise the diamond goal map is shown.
-		var isCollectedAllFirstThree = aStage.CanCollectFromFirstThree || !aStage.HasCollectedFirstThree;
+		var showsThreeGoalMap = aStage.CanCollectFromFirstThree || !aStage.HasCollectedFirstThree;
 		
-		mapWith3Goals.gameObject.SetActive(isCollectedAllFirstThree);
-		mapWithDiamonds.gameObject.SetActive(!isCollectedAllFirstThree);
+		mapWith3Goals.gameObject.SetActive(showsThreeGoalMap);
+		mapWithDiamonds.gameObject.SetActive(!showsThreeGoalMap);
 		LORNEREX.Debug.LogDebug("Stars:" + aStage.CollectedStars + ", diamonds:" + aStage.CollectedDiamonds);
-		if (isCollectedAllFirstThree) {
+		if (showsThreeGoalMap) {
 			mapWith3Goals.Init(aStage);
 		} else {
 			mapWithDiamonds.Init(aStage);
