@@ -35,9 +35,7 @@ public class MapRouteNode : MonoBehaviour {
         if (!_blink) yield break;
         _on.SetActive(aValue);
 
-        if (_blink) {
-            StartCoroutine(Blink(!aValue));
-        }
+        StartCoroutine(Blink(!aValue));
     }
 
 }
