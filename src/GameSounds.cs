@@ -88,6 +88,8 @@ public class GameSounds : MonoBehaviour, ICustomEventReceiver {
 		
 		// listen for player reaching tent to turn off the ambient clips
 		EnvironmentManager.PlayerReachedTentEvent += HandlePlayerReachedTentEvent;
+		// This object outlives the level, so the next level's first move turns them back on.
+		EnvironmentManager.PlayerMovedFirstTimeInLevelEvent += HandlePlayerMovedFirstTimeInLevelEvent;
 
 		// start ambience default
 		StartCoroutine( "SetAmbienceDefault" );
@@ -115,7 +117,8 @@ public class GameSounds : MonoBehaviour, ICustomEventReceiver {
 	
 	/// <summary>
 	/// Any name not listed sets levelset to EGYPT. IrelandVillage changes only the region and
-	/// leaves inAudio alone. ResetMusic runs for every event.
+	/// leaves inAudio alone. Castle and coast fade a background other than their own before theirs.
+	/// ResetMusic runs for every event.
 	/// </summary>
 	public void ReceiveEvent( string customEventName )
 	{
@@ -125,12 +128,21 @@ public class GameSounds : MonoBehaviour, ICustomEventReceiver {
 			levelset = IRELAND;
 			break;
 		case "IrelandCastle":
+			if( ( levelset != IRELAND || inAudio != INSIDE_AUDIO ) && sfxBG != null && sfxBG.ActingVariation != null ) {
+				sfxBG.ActingVariation.FadeToVolume( 0f, 0.5f );
+				sfxBG = null;
+			}
 			levelset = IRELAND;
 			inAudio = INSIDE_AUDIO;
 			locked = true;
 			PlayInsideAudio();
 			break;
 		case "IrelandCoast":
+			// The coast plays the village background, so only the others fade.
+			if( ( levelset != IRELAND || ( inAudio != OUTSIDE_AUDIO && inAudio != OTHER_1_AUDIO ) ) && sfxBG != null && sfxBG.ActingVariation != null ) {
+				sfxBG.ActingVariation.FadeToVolume( 0f, 0.5f );
+				sfxBG = null;
+			}
 			levelset = IRELAND;
 			inAudio = OTHER_1_AUDIO;
 			PlayOther1Audio();
@@ -177,6 +189,7 @@ public class GameSounds : MonoBehaviour, ICustomEventReceiver {
 
 	void OnDestroy() {
 		EnvironmentManager.PlayerReachedTentEvent -= HandlePlayerReachedTentEvent;
+		EnvironmentManager.PlayerMovedFirstTimeInLevelEvent -= HandlePlayerMovedFirstTimeInLevelEvent;
 		instance = null;
 	}
 
@@ -198,6 +211,10 @@ public class GameSounds : MonoBehaviour, ICustomEventReceiver {
 	// turn off ambient clips when the player reaches the tent
 	private void HandlePlayerReachedTentEvent( GameScore gameScore ) {
 		levelEnd = true;
+	}
+	
+	private void HandlePlayerMovedFirstTimeInLevelEvent() {
+		levelEnd = false;
 	}
 	
 	public void starReached( int number )
@@ -248,7 +265,7 @@ public class GameSounds : MonoBehaviour, ICustomEventReceiver {
 		else if( inAudio == OUTSIDE_AUDIO ) {
 			// Clearing sfxBG is required. The fading clip still reports isPlaying, which would
 			// stop PlayInsideAudio from starting a new background.
-			MasterAudio.FadeOutAllOfSound( Sounds.AmbienceEgyptExterior.Background, 0.5f );
+			MasterAudio.FadeOutAllOfSound( levelset == IRELAND ? Sounds.AmbienceIrelandVillage.Background : Sounds.AmbienceEgyptExterior.Background, 0.5f );
 			sfxBG = null;
 		}
 		
@@ -291,7 +308,7 @@ public class GameSounds : MonoBehaviour, ICustomEventReceiver {
 			return;
 		}
 		else if( inAudio == INSIDE_AUDIO ) {
-			MasterAudio.FadeOutAllOfSound( Sounds.AmbienceEgyptInterior.Background, 0.5f );
+			MasterAudio.FadeOutAllOfSound( levelset == IRELAND ? Sounds.AmbienceIrelandCastle.Background : Sounds.AmbienceEgyptInterior.Background, 0.5f );
 			sfxBG = null;
 		}
 		

@@ -192,6 +192,48 @@ public class CoreSoundTests : GameTest
 		Assert.Equal(GameSounds.INSIDE_AUDIO, GameSounds.inAudio);
 	}
 
+	// The backgrounds loop, as the audio prefab's variations do: each group gets a free looping voice.
+	static void LoopingBackgrounds(params string[] groups)
+	{
+		foreach (string group in groups)
+		{
+			SoundGroupVariation voice = MasterAudio.PlaySound(group).ActingVariation;
+			voice.audio.loop = true;
+			voice.Stop();
+		}
+	}
+
+	[Fact]
+	public void InIrelandTheCaveAndTheRegionEventsFadeTheBackgroundThatPlaysAndStartTheirOwn()
+	{
+		string village = Sounds.AmbienceIrelandVillage.Background, castle = Sounds.AmbienceIrelandCastle.Background;
+		LoopingBackgrounds(village, castle);
+		Level();
+		GameObject cave = new GameObject("Cave");
+		cave.AddComponent<InCaveTriggerScript>();
+		MasterAudio.FireCustomEvent("IrelandVillage", Vector3.zero);
+		Engine.Step(40);
+		Assert.True(Playing(village));
+
+		cave.SendMessage("OnTriggerEnter", Bird());
+		Engine.Step(40);
+		Assert.True(Playing(castle));
+		Assert.False(Playing(village));
+		cave.SendMessage("OnTriggerExit", Bird());
+		Engine.Step(40);
+		Assert.True(Playing(village));
+		Assert.False(Playing(castle));
+
+		MasterAudio.FireCustomEvent("IrelandCastle", Vector3.zero);
+		Engine.Step(40);
+		Assert.True(Playing(castle));
+		Assert.False(Playing(village));
+		MasterAudio.FireCustomEvent("IrelandCoast", Vector3.zero);
+		Engine.Step(40);
+		Assert.True(Playing(Sounds.AmbienceIrelandCoast.Background));
+		Assert.False(Playing(castle));
+	}
+
 	[Fact]
 	public void MusicFadesOutHighInTheAirAndComesBackWhenTheBirdDoes()
 	{

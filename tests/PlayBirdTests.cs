@@ -181,4 +181,20 @@ public class PlayBirdTests : PlayLevelTest
 		Assert.True(reached.isFinalScoreSet());
 		Assert.Equal("Goal", modes[modes.Count - 1]);
 	}
+
+	[Fact]
+	public void AfterTheTentTheNextLevelsAmbienceComesBackOnceTheBirdSetsOff()
+	{
+		Launch();
+		tent.SendMessage("OnTriggerEnter", bird.collider);
+		Engine.Step();
+
+		Application.LoadLevel(level.SceneName);
+		Engine.Step();
+		BBStateMachine.ChangeState("level_bobopult");
+		Engine.Step();
+		Press(InputButtons.ControlButton.Right, true);
+		Engine.Step(300);
+		Assert.Single(MasterAudio.GetGroupInfo(Sounds.AmbienceEgyptExterior.Detail)._sources);
+	}
 }
