@@ -407,7 +407,12 @@ public class SpeechPopupController : MonoBehaviour {
 
         if (parameters.pauseGame) {
             // pauseGO is the pause request's key; it is destroyed in OnPopupDisappearFinished,
-            // which lifts the pause. ForceClosePopUps alone does not destroy it.
+            // which lifts the pause, or here when a pausing popup takes over. ForceClosePopUps
+            // alone does not destroy it.
+            if (pauseGO != null) {
+                pauseGO.SetActive (false);
+                GameObject.Destroy(pauseGO);
+            }
             pauseGO = new GameObject("PauseGO");
             pauseGO.transform.parent = speechPopup.transform;
             MasterGUIController.Instance.RequestPause(false, pauseGO);
@@ -492,11 +497,14 @@ public class SpeechPopupController : MonoBehaviour {
     }
 
     private void OnPopupDisappearFinished() {
+        // The completion callback may show a pausing popup with a new key; this popup's key is
+        // the one to destroy.
+        GameObject closedPauseGO = pauseGO;
         ForceClosePopUps(true);
         
-        if (pauseGO != null) {
-            pauseGO.SetActive (false);
-            GameObject.Destroy(pauseGO);
+        if (closedPauseGO != null) {
+            closedPauseGO.SetActive (false);
+            GameObject.Destroy(closedPauseGO);
         }
     }
 

@@ -150,6 +150,32 @@ public class CoreSpeechPopupTests : GameTest
 	}
 
 	[Fact]
+	public void APausingPopupThatTakesOverOrFollowsFromACallbackHoldsThePauseOnlyUntilItCloses()
+	{
+		SpeechPopupParameters first = Parameters("First", SpeechPopupParameters.DisappearStyle.AfterDelay);
+		SpeechPopupParameters urgent = Parameters("Urgent", SpeechPopupParameters.DisappearStyle.AfterDelay);
+		first.pauseGame = urgent.pauseGame = true;
+		first.disappearDelay = urgent.disappearDelay = 0.5f;
+		popup.ShowPopup(first);
+		Engine.Step(2);
+		popup.ShowPopup(urgent);
+		Engine.Step(120);
+		Assert.Equal(SpeechPopupController.PopupState.Hidden, popup.popupState);
+		Assert.Equal(1f, Time.timeScale);
+
+		SpeechPopupParameters next = Parameters("Next", SpeechPopupParameters.DisappearStyle.AfterDelay);
+		next.pauseGame = true;
+		next.disappearDelay = 0.5f;
+		popup.ShowPopup(first, delegate { popup.ShowPopup(next); });
+		Engine.Step(80);
+		Assert.Same(next, popup.parameters);
+		Assert.Equal(0f, Time.timeScale);
+		Engine.Step(120);
+		Assert.Equal(SpeechPopupController.PopupState.Hidden, popup.popupState);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
 	public void TheCameraQueueActivatesOnlyTheLatestRequestedObjectAndFallsBackWhenItIsDestroyed()
 	{
 		Dictionary<string, bool> active = new Dictionary<string, bool>();
