@@ -107,6 +107,8 @@ public class LevelSelection : MonoBehaviour {
 		// by DestroyAndInactivateChildren.
 		if (bagPanels != null) {
 			foreach(PanelIconCombo panel in bagPanels) {
+				// A single-page world has no paging icons.
+				if (panel.pagingIconActive == null) continue;
 				EventDelegate.Remove(panel.pagingIconActive.transform.GetComponent<UIButton>().onClick, PageMarkerClicked);
 				Destroy(panel.pagingIconActive.gameObject);
 			}
@@ -124,9 +126,7 @@ public class LevelSelection : MonoBehaviour {
         
         
         // With a single page there is nothing to drag between, so scrolling is switched off.
-        if (bagPanelCount <= 1) {
-			bagPanelTransform.GetComponent<UIScrollView>().enabled = false;
-		}
+        bagPanelTransform.GetComponent<UIScrollView>().enabled = bagPanelCount > 1;
         
         Level[] levels = new Level[count];
         for (int i = 0; i < count; i++) {
@@ -181,14 +181,11 @@ public class LevelSelection : MonoBehaviour {
 					pagingIcon.transform.localPosition = new Vector3(-(bagPanelCount-1) * 115.0f/2.0f + currentBagPanel * 115.0f, 0, 0);
 					pagingIcon.transform.localScale = pagingIconPrefab.transform.localScale;
 					pagingIconScript = pagingIcon.GetComponent<PagingIconScript>();
+					pagingIconScript.Init(currentBagPanel);
 					
 					EventDelegate.Add (pagingIcon.GetComponent<UIButton>().onClick, PageMarkerClicked);
 				}
 				
-				
-				// pagingIconScript stays null when there is only one page, so this call depends on
-				// bagPanelCount being above 1.
-				pagingIconScript.Init(currentBagPanel);
 				
 				panelIconCombo = new PanelIconCombo(panelClipPoint, pagingIconScript);
 				

@@ -367,6 +367,23 @@ public class MenuLevelMapTests : GameTest
 	}
 
 	[Fact]
+	public void AWorldOnOnePageHasNoPagingAndTheNextWorldScrollsBetweenItsPagesAgain()
+	{
+		LevelSelection selection = BuildLevelSelection();
+		UIScrollView scroll = selection.transform.Find("Container/BagPanel").GetComponent<UIScrollView>();
+		selection.SlideIn(new World(3, "Oasis", WorldData.Instance.GetWorld(1).AllLevels.GetRange(0, 6)), true);
+		Engine.Step();
+		Assert.Equal(6, selection.transform.Find("Container/BagPanel/BagPanelClipPoint 0/Grid").childCount);
+		Assert.Equal(0, selection.transform.Find("Container/Paging").childCount);
+		Assert.False(scroll.enabled);
+
+		selection.SlideIn(WorldData.Instance.GetWorld(2), true);
+		Engine.Step();
+		Assert.Equal(2, selection.transform.Find("Container/Paging").childCount);
+		Assert.True(scroll.enabled);
+	}
+
+	[Fact]
 	public void ArrowsSwipesAndPageIconsMoveBetweenPagesWithinTheWorld()
 	{
 		LevelSelection selection = BuildLevelSelection();
