@@ -128,9 +128,8 @@ public class GameSounds : MonoBehaviour, ICustomEventReceiver {
 			levelset = IRELAND;
 			break;
 		case "IrelandCastle":
-			if( ( levelset != IRELAND || inAudio != INSIDE_AUDIO ) && sfxBG != null && sfxBG.ActingVariation != null ) {
-				sfxBG.ActingVariation.FadeToVolume( 0f, 0.5f );
-				sfxBG = null;
+			if( levelset != IRELAND || inAudio != INSIDE_AUDIO ) {
+				FadeOutBackground();
 			}
 			levelset = IRELAND;
 			inAudio = INSIDE_AUDIO;
@@ -139,9 +138,8 @@ public class GameSounds : MonoBehaviour, ICustomEventReceiver {
 			break;
 		case "IrelandCoast":
 			// The coast plays the village background, so only the others fade.
-			if( ( levelset != IRELAND || ( inAudio != OUTSIDE_AUDIO && inAudio != OTHER_1_AUDIO ) ) && sfxBG != null && sfxBG.ActingVariation != null ) {
-				sfxBG.ActingVariation.FadeToVolume( 0f, 0.5f );
-				sfxBG = null;
+			if( levelset != IRELAND || ( inAudio != OUTSIDE_AUDIO && inAudio != OTHER_1_AUDIO ) ) {
+				FadeOutBackground();
 			}
 			levelset = IRELAND;
 			inAudio = OTHER_1_AUDIO;
@@ -153,6 +151,15 @@ public class GameSounds : MonoBehaviour, ICustomEventReceiver {
 			}
         
 		BirdAudioController.Instance.ResetMusic(customEventName);
+	}
+	
+	private void FadeOutBackground()
+	{
+		// The fading clip still reports isPlaying, so sfxBG is cleared for the next background.
+		if( sfxBG != null && sfxBG.ActingVariation != null ) {
+			sfxBG.ActingVariation.FadeToVolume( 0f, 0.5f );
+		}
+		sfxBG = null;
 	}
 	
 	public bool SubscribesToEvent(string customEventName)
